@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Windows.Controls.Primitives;
 using System.Windows.Ink;
-using VelviTecProControls;
+using QwikTouchProControls;
 using Microsoft.Win32;
 
 namespace DorbeNex
@@ -30,13 +30,13 @@ namespace DorbeNex
         /// The file holds encrypted text. It is read whole, decrypted, then parsed as a List of
         /// Filter.
         /// </summary>
-        public List<VelviTecProControls.Filter> OpenQTPMacroConditions(String FileName)
+        public List<QwikTouchProControls.Filter> OpenQTPMacroConditions(String FileName)
         {
-            List<VelviTecProControls.Filter> MacroDef;
+            List<QwikTouchProControls.Filter> MacroDef;
             StreamReader reader = File.OpenText(FileName);
             string qtpFile = null;
             qtpFile = reader.ReadToEnd();
-            MacroDef = (List<Filter>)DeserializeQTPMacroConditions(VelviTecProControls.QTPFileOps.Decrypt(qtpFile));
+            MacroDef = (List<Filter>)DeserializeQTPMacroConditions(QwikTouchProControls.QTPFileOps.Decrypt(qtpFile));
             reader.Close();
             reader.Dispose();
             return MacroDef;
@@ -54,7 +54,7 @@ namespace DorbeNex
             {
                 string XmlizedString = null;
                 MemoryStream memoryStream = new System.IO.MemoryStream();
-                XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(VelviTecProControls.QTPTemplate));
+                XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(QwikTouchProControls.QTPTemplate));
                 XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8);
                 xs.Serialize(xmlTextWriter, pObject);
                 // BaseStream is the same MemoryStream passed in, so the bytes written by the
@@ -78,7 +78,7 @@ namespace DorbeNex
             {
                 string XmlizedString = null;
                 MemoryStream memoryStream = new System.IO.MemoryStream();
-                XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(VelviTecProControls.QTPControl));
+                XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(QwikTouchProControls.QTPControl));
                 XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8);
                 xs.Serialize(xmlTextWriter, pObject);
                 memoryStream = (MemoryStream)xmlTextWriter.BaseStream;
@@ -100,7 +100,7 @@ namespace DorbeNex
             {
                 string XmlizedString = null;
                 MemoryStream memoryStream = new System.IO.MemoryStream();
-                XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(VelviTecProControls.QTPProgram));
+                XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(QwikTouchProControls.QTPProgram));
                 XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8);
                 xs.Serialize(xmlTextWriter, pObject);
                 memoryStream = (MemoryStream)xmlTextWriter.BaseStream;
@@ -128,21 +128,21 @@ namespace DorbeNex
                 MemoryStream memoryStream = new System.IO.MemoryStream();
                 XmlSerializer xs = null;
 
-                if (pObject.GetType() == typeof(VelviTecProControls.DataSources.GenericDataSource))
+                if (pObject.GetType() == typeof(QwikTouchProControls.DataSources.GenericDataSource))
                 {
-                    xs = new System.Xml.Serialization.XmlSerializer(typeof(VelviTecProControls.DataSources.GenericDataSource));
+                    xs = new System.Xml.Serialization.XmlSerializer(typeof(QwikTouchProControls.DataSources.GenericDataSource));
                 }
-                else if (pObject.GetType() == typeof(VelviTecProControls.QTPMacroDef))
+                else if (pObject.GetType() == typeof(QwikTouchProControls.QTPMacroDef))
                 {
-                    xs = new System.Xml.Serialization.XmlSerializer(typeof(VelviTecProControls.QTPMacroDef));
+                    xs = new System.Xml.Serialization.XmlSerializer(typeof(QwikTouchProControls.QTPMacroDef));
                 }
-                else if (pObject.GetType() == typeof(VelviTecProControls.QTPMacroAction))
+                else if (pObject.GetType() == typeof(QwikTouchProControls.QTPMacroAction))
                 {
-                    xs = new System.Xml.Serialization.XmlSerializer(typeof(VelviTecProControls.QTPMacroAction));
+                    xs = new System.Xml.Serialization.XmlSerializer(typeof(QwikTouchProControls.QTPMacroAction));
                 }
-                else if (pObject.GetType() == typeof(List<VelviTecProControls.Filter>))
+                else if (pObject.GetType() == typeof(List<QwikTouchProControls.Filter>))
                 {
-                    xs = new System.Xml.Serialization.XmlSerializer(typeof(List<VelviTecProControls.Filter>));
+                    xs = new System.Xml.Serialization.XmlSerializer(typeof(List<QwikTouchProControls.Filter>));
                 }
                 else
                 {
@@ -178,9 +178,9 @@ namespace DorbeNex
                 MemoryStream memoryStream = new System.IO.MemoryStream();
                 XmlSerializer xs = null;
 
-                if (pObject.GetType() == typeof(List<VelviTecProControls.QTPMacroDef>))
+                if (pObject.GetType() == typeof(List<QwikTouchProControls.QTPMacroDef>))
                 {
-                    xs = new System.Xml.Serialization.XmlSerializer(typeof(List<VelviTecProControls.QTPMacroDef>));
+                    xs = new System.Xml.Serialization.XmlSerializer(typeof(List<QwikTouchProControls.QTPMacroDef>));
                 }
                 else
                 {
@@ -220,7 +220,7 @@ namespace DorbeNex
 
         public object DeserializeQTPMacroDefsList(string pXmlizedString)
         {
-            XmlSerializer xs = new XmlSerializer(typeof(List<VelviTecProControls.QTPMacroDef>));
+            XmlSerializer xs = new XmlSerializer(typeof(List<QwikTouchProControls.QTPMacroDef>));
             MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString));
             XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8);
             object pObject = xs.Deserialize(memoryStream);
@@ -285,7 +285,7 @@ namespace DorbeNex
 
         public object DeserializeQTPProgram(string pXmlizedString)
         {
-            XmlSerializer xs = new XmlSerializer(typeof(VelviTecProControls.QTPProgram));
+            XmlSerializer xs = new XmlSerializer(typeof(QwikTouchProControls.QTPProgram));
             MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString));
             XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8);
             object pObject = xs.Deserialize(memoryStream);
@@ -313,7 +313,7 @@ namespace DorbeNex
         /// </summary>
         public object DeserializeQTPDataSource(string pXmlizedString)
         {
-            XmlSerializer xs = new XmlSerializer(typeof(VelviTecProControls.DataSources.GenericDataSource));
+            XmlSerializer xs = new XmlSerializer(typeof(QwikTouchProControls.DataSources.GenericDataSource));
             MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString));
             XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8);
             object pObject = null;
@@ -659,7 +659,7 @@ namespace DorbeNex
 
             // Controls are added in list order, so later entries sit above earlier ones unless
             // they set their own ZIndex.
-            foreach (VelviTecProControls.QTPControl NewControl in WorkspaceTemplate.QTPControls)
+            foreach (QwikTouchProControls.QTPControl NewControl in WorkspaceTemplate.QTPControls)
             {
                AddFEFromControl(MainCanvas, NewControl, false);
             }
@@ -684,6 +684,9 @@ namespace DorbeNex
         /// </summary>
         private void AddGridCanvas()
         {
+            // The grid canvas is made in Loaded; a refresh before that (the preview workspaces)
+            // goes without it.
+            if (thisGridCanvas == null) return;
             Binding Bw = new Binding();
             Bw.Source = WorkspaceTemplate;
             Bw.Converter = new TemplateSizeConverter();
@@ -736,6 +739,7 @@ namespace DorbeNex
             {
                 ZoomOut();
             }
+            e.Handled = true;
         }
 
 
@@ -838,9 +842,9 @@ namespace DorbeNex
         /// <summary>
         /// Recurses through both child lists, so nested controls count toward the maximum.
         /// </summary>
-        private void UpdateCurrentMaxID(List<VelviTecProControls.QTPControl> thisList)
+        private void UpdateCurrentMaxID(List<QwikTouchProControls.QTPControl> thisList)
         {
-            foreach (VelviTecProControls.QTPControl DesignControl in thisList)
+            foreach (QwikTouchProControls.QTPControl DesignControl in thisList)
             {
                 if (DesignControl.Id > CurrentMaxID)
                     CurrentMaxID = DesignControl.Id;
@@ -878,9 +882,9 @@ namespace DorbeNex
         /// above it. For example, siblings at 5 and 120000 leave the maximum at 5, and the next
         /// ZIndex is 6. Only QTChildren are walked here, not SubChildren.
         /// </summary>
-        private void UpdateCurrentMaxZIndex(List<VelviTecProControls.QTPControl> thisList)
+        private void UpdateCurrentMaxZIndex(List<QwikTouchProControls.QTPControl> thisList)
         {
-            foreach (VelviTecProControls.QTPControl DesignControl in thisList)
+            foreach (QwikTouchProControls.QTPControl DesignControl in thisList)
             {
                 if (!DesignControl.Type.ToUpper().Equals("TEMPLATEVIEWER"))
                 {

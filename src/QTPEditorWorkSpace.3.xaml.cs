@@ -137,13 +137,16 @@ namespace DorbeNex
                     bool? fdlgRetVal = fdlg.ShowDialog();
                     if ((!fdlgRetVal.GetValueOrDefault(false)))
                     {
-                        break;
+                        return;
                     }
                     string CustomTemplateFileName = fdlg.FileName;
                     QwikTouchProControls.QTPTemplate CustomQTPTemplate = this.OpenTemplate(CustomTemplateFileName);
                     if (CustomQTPTemplate == null) return;
                     foreach (QwikTouchProControls.QTPControl aControl in CustomQTPTemplate.QTPControls)
                     {
+                        // Each loaded control but the last is added here, before the next takes its
+                        // id; the last is added below like any other control.
+                        if (CustomQTPTemplate.QTPControls.Contains(myQTPControl)) this.AddControl(this.MainCanvas, myQTPControl, true);
                         myQTPControl = aControl;
                         // Controls loaded from a .qtc file carry the ids from when they were
                         // saved. They get fresh ids and z-order, and so do their nested children,
@@ -295,6 +298,7 @@ namespace DorbeNex
                     myQTPControl.ScrollPauseDelay = dlgDataList.ScrollPageDelay;
                     myQTPControl.ScrollCount = dlgDataList.ScrollCount;
                     myQTPControl.DefaultRowFilter = dlgDataList.DefaultRowFilter;
+                    myQTPControl.DataListConditions = dlgDataList.Conditions;
 
                     QwikTouchProControls.QTPTemplate DataListItemsTemplate = this.OpenTemplate(dlgDataList.ItemsTemplateFileName);
                     if (DataListItemsTemplate != null)
@@ -343,6 +347,7 @@ namespace DorbeNex
                     myQTPControl.BorderThickness = new System.Windows.Thickness(0);
                     myQTPControl.BorderColor = this.DefaultGradient(System_Windows_Media_Colors.Black);
                     myQTPControl.DefaultRowFilter = dlgDataView.DefaultRowFilter;
+                    myQTPControl.DataListConditions = dlgDataView.Conditions;
 
                     QwikTouchProControls.QTPTemplate DataViewItemsTemplate = this.OpenTemplate(dlgDataView.ItemsTemplateFileName);
                     if (DataViewItemsTemplate != null)
@@ -702,6 +707,8 @@ namespace DorbeNex
             // the live template, so later edits cannot change it.
             QwikTouchProControls.QTPTemplate newMemento = (QwikTouchProControls.QTPTemplate)DeserializeQTTemplate(serializedTemplate);
 
+            // Every edit takes an undo point, so this is where the template becomes unsaved.
+            WorkspaceTemplate.isDirty = true;
             //Auto save the template.
             AutoSaveTemplate();
             // FileName is copied onto the snapshot explicitly, so that an undo restores a template

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -10,18 +10,13 @@ using System.Windows.Shapes;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using QwikTouchProControls;
-using QwikTouchPro;
 using System.IO;
-using DisplayHelper;
 using System.Windows.Threading;
 using DorbeNex;
 using System.Xml.Serialization;
-using DragCanvasDND;
-using Awesomium.Core;
 using System.Security.AccessControl;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
-using QwikTouchProControls.QTPServerSocket;
 
 namespace DorbeNex
 {
@@ -306,11 +301,10 @@ namespace DorbeNex
                     thisCanvas.SetBinding(Panel.BackgroundProperty, CreateBinding(thisControl, "Background",new QTPColorConverter(GetMediaFolder())));
                 
 
+                // Each build replaces the copy of the viewed template in SubChildren.
+                thisControl.SubChildren = new List<QTPControl>();
                 if (thisTemplateSource.QTPControls != null && thisTemplateSource.QTPControls.Count > 0)
                 {
-                    // The copied controls are appended to SubChildren, so building the same viewer
-                    // twice adds a second set.
-                    if (thisControl.SubChildren == null) thisControl.SubChildren = new List<QTPControl>();
                     foreach (QTPControl thisChild in thisTemplateSource.QTPControls)
                     {
                         // Controls copied in from the source template get fresh ids, and so do
@@ -587,13 +581,12 @@ namespace DorbeNex
                 // This assigns DataSourceFileName to itself, so it changes no value.
                 thisControl.DataSourceFileName = thisControl.DataSourceFileName;
 
-                // This background binding is built but never applied to the factory in the data
-                // list branch.
                 Binding BackgroundBinding = new Binding();
                 BackgroundBinding.Source = thisTemplate;
                 BackgroundBinding.Converter = new QTPColorConverter(GetMediaFolder());
                 BackgroundBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
                 BackgroundBinding.Path = new PropertyPath("Background");
+                factory.SetBinding(Canvas.BackgroundProperty, BackgroundBinding);
                 
                 // Each item is drawn at the template's full size, 100 units per column or row. For
                 // example, a 3 by 2 template gives 300 by 200 items.

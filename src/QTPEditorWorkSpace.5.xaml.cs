@@ -430,7 +430,7 @@ namespace DorbeNex
 
 
 
-		Binding CreateBinding(QTPControl ControlToBind, string BindingPath, IValueConverter Converter)
+		Binding CreateBinding(QTPControl ControlToBind, string BindingPath, IValueConverter Converter = null)
 		{
 			Binding theBinding = new Binding
 		  {
@@ -472,7 +472,7 @@ namespace DorbeNex
 
 		private void DragTarget_DragEnter(object sender, DragEventArgs e)
 		{
-			if (!e.Data.GetDataPresent("DraggedControl") || sender == e.Source)
+			if (!e.Data.GetDataPresent("myFormat") || sender == e.Source)
 				e.Effects = DragDropEffects.None;
 		}
 

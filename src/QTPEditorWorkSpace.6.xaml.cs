@@ -100,9 +100,8 @@ namespace DorbeNex
 
         private void SelectItemsUnderRectangle()
         {
-            // Only Hidden stops the test. A Collapsed rectangle still runs the overlap check with
-            // its last position and size.
-            if (selectionRectangle.Visibility == Visibility.Hidden) return;
+            // Only a rectangle shown by a drag since the mouse went down is tested.
+            if (selectionRectangle.Visibility != Visibility.Visible) return;
             double top, left, right, bottom;
             // The rectangle is positioned by its RenderTransform offset, not by Canvas.Left and
             // Canvas.Top, so the bounds are read from the transform.
@@ -795,7 +794,7 @@ namespace DorbeNex
                                     if (WantToOverWrite == MessageBoxResult.Yes)
                                     {
                                         File.Copy(CurrentQTPWorkspaceFilename, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + JustFileName, true);
-                                        FileToReturn = DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + JustFileName;
+                                        FileToReturn = "\\Programs\\" + JustFileName;
                                     }
                                     else //No
                                     {

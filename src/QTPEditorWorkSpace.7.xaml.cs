@@ -2,6 +2,18 @@ namespace DorbeNex
 {
     public partial class QTPEditorWorkSpace : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
     {
+        internal System.Windows.Controls.Grid TotalGrid;
+        internal System.Windows.Controls.Grid ToolBoxPanel;
+        internal System.Windows.Controls.TextBlock lMessage;
+        internal System.Windows.Controls.Primitives.ToggleButton tbToggleGridLines;
+        internal System.Windows.Controls.Primitives.ToggleButton tbSnapToGrid;
+        internal System.Windows.Controls.Slider zoomSlider;
+        internal System.Windows.Controls.ScrollViewer ScrollViewer;
+        internal System.Windows.Controls.Border MarginBorder;
+        internal System.Windows.Controls.Border MainBorder;
+        internal System.Windows.Controls.Canvas MainCanvas;
+        internal System.Windows.Shapes.Rectangle selectionRectangle;
+        private bool _contentLoaded;
         public static readonly System.Windows.RoutedEvent SelectedElementChangedEvent = System.Windows.EventManager.RegisterRoutedEvent("SelectedElementChanged", System.Windows.RoutingStrategy.Bubble, typeof(System.Windows.RoutedEventHandler), typeof(System.Windows.Controls.Primitives.Thumb));
         public string TemplateDialog()
         {
@@ -72,8 +84,7 @@ namespace DorbeNex
                         }
                         else
                         {
-                            // return the filename and opne it from there directly
-                            returnValue = filename;
+                            returnValue = string.Empty;
                         }
                     }
                     return returnValue;
@@ -95,7 +106,7 @@ namespace DorbeNex
         {
             return Properties.Settings.Default.MediaFolder;
         }
-        public void PreviewTemplate(Microsoft.Windows.Controls.Ribbon.RibbonWindow MainWindow)
+        public void PreviewTemplate(System.Windows.Controls.Ribbon.RibbonWindow MainWindow)
         {
             bool originalDirtyValue = this.WorkspaceTemplate.isDirty;
             // The preview is written to a fixed temp file, so saving must not mark the user's
@@ -283,6 +294,9 @@ namespace DorbeNex
             this.TotalGrid = new System.Windows.Controls.Grid();
             this.TotalGrid.RowDefinitions.Add(new System.Windows.Controls.RowDefinition { Height = System.Windows.GridLength.Auto });
             this.TotalGrid.RowDefinitions.Add(new System.Windows.Controls.RowDefinition());
+            this.TotalGrid.Resources.Add("GroupThumbStyle", new System.Windows.Style(typeof(System.Windows.Controls.Primitives.Thumb)));
+            this.TotalGrid.Resources.Add("TemplateViewerThumbStyle", new System.Windows.Style(typeof(System.Windows.Controls.Primitives.Thumb)));
+            this.TotalGrid.Resources.Add("ThumbStyle", new System.Windows.Style(typeof(System.Windows.Controls.Primitives.Thumb)));
 
             // tool box : message, grid line toggle, snap toggle and zoom
             this.ToolBoxPanel = new System.Windows.Controls.Grid();
@@ -300,6 +314,7 @@ namespace DorbeNex
 
             this.tbToggleGridLines = new System.Windows.Controls.Primitives.ToggleButton();
             this.tbToggleGridLines.Content = "Grid Lines";
+            this.tbToggleGridLines.IsChecked = true;
             this.tbToggleGridLines.Margin = new System.Windows.Thickness(2);
             this.tbToggleGridLines.Click += new System.Windows.RoutedEventHandler(this.tbToggleGridLines_Click);
             System.Windows.Controls.Grid.SetColumn(this.tbToggleGridLines, 1);
@@ -332,6 +347,10 @@ namespace DorbeNex
             this.MarginBorder.MouseWheel += new System.Windows.Input.MouseWheelEventHandler(this.ScrollViewer_MouseWheel);
 
             this.MainBorder = new System.Windows.Controls.Border();
+            System.Windows.Media.ScaleTransform zoomScale = new System.Windows.Media.ScaleTransform();
+            System.Windows.Data.BindingOperations.SetBinding(zoomScale, System.Windows.Media.ScaleTransform.ScaleXProperty, new System.Windows.Data.Binding("Value") { Source = this.zoomSlider });
+            System.Windows.Data.BindingOperations.SetBinding(zoomScale, System.Windows.Media.ScaleTransform.ScaleYProperty, new System.Windows.Data.Binding("Value") { Source = this.zoomSlider });
+            this.MainBorder.LayoutTransform = zoomScale;
 
             this.MainCanvas = new System.Windows.Controls.Canvas();
             this.MainCanvas.AllowDrop = true;

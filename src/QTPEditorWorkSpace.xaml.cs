@@ -870,7 +870,7 @@ namespace DorbeNex {
                 // source file win over those stored in the layout.
                 gds = OpenDataSource(generic.FileName);
                 if (gds == null) {
-                    return;
+                    continue;
                 }
                 
                 // Every connection setting is copied across, but FileName is kept. OpenDataSource

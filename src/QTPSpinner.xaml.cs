@@ -91,6 +91,8 @@ namespace DorbeNex
         /// </summary>
         private decimal _value = 1;
 
+        private bool _isTyping = false;
+
         /// <summary>
         /// Reads are rounded to DecimalPlaces with round-half-to-even, e.g. 2.45 at one place reads
         /// as 2.4, but the setter compares and stores the unrounded number.
@@ -100,6 +102,9 @@ namespace DorbeNex
             get { return Math.Round(_value, DecimalPlaces); }
             set
             {
+                // Typed text is left as typed; any other set shows the value in the box.
+                if (!_isTyping) tValue.Text = value.ToString();
+
                 // Only a real change raises the bubbling SpinnerValueChanged event, then
                 // PropertyChanged, in that order.
                 if (value != _value)
@@ -227,6 +232,7 @@ namespace DorbeNex
         /// </summary>
         private void tValue_PreviewKeyUp(object sender, KeyEventArgs e)
         {
+            _isTyping = true;
             try
             {
                 if (tValue.Text == "" || tValue.Text == null) { this.Value = 0; } else { this.Value = Convert.ToDecimal(tValue.Text); }
@@ -234,6 +240,7 @@ namespace DorbeNex
             catch (Exception ex)
             {
             }
+            _isTyping = false;
         }
 
         #endregion

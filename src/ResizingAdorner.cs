@@ -311,16 +311,19 @@ namespace DorbeNex
                     // leaves a remainder of -3, so the width grows by 20 and Left moves 20 to the
                     // left.
                     double delta = deltaHorz % _snapWidth;
-                    selectedQtpControl.Width = selectedQtpControl.Width - deltaHorz + delta;
+                    double width = selectedQtpControl.Width;
+                    // The width never drops below one grid cell.
+                    selectedQtpControl.Width = Math.Max(width - deltaHorz + delta, _snapWidth);
                     // Left moves by exactly the amount the width lost, so the right edge stays
                     // fixed.
-                    selectedQtpControl.Left = selectedQtpControl.Left + deltaHorz - delta;
+                    selectedQtpControl.Left = selectedQtpControl.Left + width - selectedQtpControl.Width;
                     selectedQtpControl.OriginalLeft = selectedQtpControl.Left;
                 }
                 else
                 {
-                    selectedQtpControl.Width = selectedQtpControl.Width - args.HorizontalChange;
-                    selectedQtpControl.Left = selectedQtpControl.Left + args.HorizontalChange;
+                    double width = selectedQtpControl.Width;
+                    selectedQtpControl.Width = Math.Max(width - args.HorizontalChange, _snapWidth);
+                    selectedQtpControl.Left = selectedQtpControl.Left + width - selectedQtpControl.Width;
                     selectedQtpControl.OriginalLeft = selectedQtpControl.Left;
                 }
             }
@@ -350,14 +353,16 @@ namespace DorbeNex
                     // Same whole-cell rule as the left edge: a drag of 17 with snap 10 moves Top
                     // down 10 and shrinks the height by 10.
                     double delta = deltaVert % _snapHeight;
-                    selectedQtpControl.Height = selectedQtpControl.Height - deltaVert + delta;
-                    selectedQtpControl.Top = selectedQtpControl.Top + deltaVert - delta;
+                    double height = selectedQtpControl.Height;
+                    selectedQtpControl.Height = Math.Max(height - deltaVert + delta, _snapHeight);
+                    selectedQtpControl.Top = selectedQtpControl.Top + height - selectedQtpControl.Height;
                     selectedQtpControl.OriginalTop = selectedQtpControl.Top;
                 }
                 else
                 {
-                    selectedQtpControl.Height = selectedQtpControl.Height - args.VerticalChange;
-                    selectedQtpControl.Top = selectedQtpControl.Top + args.VerticalChange;
+                    double height = selectedQtpControl.Height;
+                    selectedQtpControl.Height = Math.Max(height - args.VerticalChange, _snapHeight);
+                    selectedQtpControl.Top = selectedQtpControl.Top + height - selectedQtpControl.Height;
                     selectedQtpControl.OriginalTop = selectedQtpControl.Top;
                 }
 

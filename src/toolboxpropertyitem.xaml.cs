@@ -121,6 +121,7 @@ namespace DorbeNex
             VideoPane.Visibility = System.Windows.Visibility.Collapsed;
             DateTimePane.Visibility = System.Windows.Visibility.Collapsed;
             WebBrowserPane.Visibility = System.Windows.Visibility.Collapsed;
+            TemplateViewerPane.Visibility = System.Windows.Visibility.Collapsed;
 
             // A multiple selection returns before the macro tree and the sections are touched.
             // They keep whatever the previous single selection put there, but they sit under the
@@ -362,8 +363,8 @@ namespace DorbeNex
             this.BorderGrid.RowDefinitions.Clear();
             AddPropertyRow("Background", "Background", "QTPGradient", System.Windows.Visibility.Visible, BorderGrid, true, "CanModBackground");
             AddPropertyRow("Border Color", "BorderColor", "QTPGradient", System.Windows.Visibility.Visible, BorderGrid, true, "CanModBorderColor");
-            AddPropertyRow("Corner Radius", "CornerRadius", "TextBlock", System.Windows.Visibility.Visible, BorderGrid, true, "CanModCornerRadius");
-            AddPropertyRow("Border Thickness", "BorderThickness", "TextBlock", System.Windows.Visibility.Visible, BorderGrid, true, "CanModBorderThickness");
+            AddPropertyRow("Corner Radius", "CornerRadius", "TextBox", System.Windows.Visibility.Visible, BorderGrid, true, "CanModCornerRadius");
+            AddPropertyRow("Border Thickness", "BorderThickness", "TextBox", System.Windows.Visibility.Visible, BorderGrid, true, "CanModBorderThickness");
             this.BorderPane.Visibility = System.Windows.Visibility.Visible;
             this.BorderPane.IsSelected = true;
         }
@@ -413,8 +414,7 @@ namespace DorbeNex
         {
             VideoGrid.Children.Clear();
             VideoGrid.RowDefinitions.Clear();
-            // The Video Source row shares the image source enable property.
-            AddPropertyRow("Video Source", "VideoSource", "TextBlock", System.Windows.Visibility.Visible, VideoGrid, true, "CanModImageSource");
+            AddPropertyRow("Video Source", "VideoSource", "TextBlock", System.Windows.Visibility.Visible, VideoGrid, true, "CanModVideoSource");
 
             this.VideoPane.Visibility = System.Windows.Visibility.Visible;
             this.VideoPane.IsSelected = true;
@@ -663,16 +663,17 @@ namespace DorbeNex
             CornerRadius cr = new CornerRadius();
             try
             {
-                cr = new CornerRadius(Convert.ToDouble(tbox.Text));
-            
                 string[] values = tbox.Text.Split(',');
-                
-                double topleft =     Convert.ToDouble(values[0]);
-                double topright =    Convert.ToDouble(values[1]);
-                double bottomleft =  Convert.ToDouble(values[2]);
-                double bottomright = Convert.ToDouble(values[3]);
+                cr = new CornerRadius(Convert.ToDouble(values[0]));
+                if (values.Length > 1)
+                {
+                    double topleft =     Convert.ToDouble(values[0]);
+                    double topright =    Convert.ToDouble(values[1]);
+                    double bottomleft =  Convert.ToDouble(values[2]);
+                    double bottomright = Convert.ToDouble(values[3]);
 
-                cr = new CornerRadius(topleft, topright, bottomleft, bottomright);
+                    cr = new CornerRadius(topleft, topright, bottomright, bottomleft);
+                }
             }
             catch (Exception)
             {
@@ -722,9 +723,8 @@ namespace DorbeNex
             System.Windows.Thickness t = new Thickness();
             try
             {
-                t = new Thickness(Convert.ToDouble(tbox.Text));
-
                 string[] values = tbox.Text.Split(',');
+                t = new Thickness(Convert.ToDouble(values[0]));
 
                 double left = Convert.ToDouble(values[0]);
                 double top = Convert.ToDouble(values[1]);
