@@ -137,11 +137,6 @@ namespace DorbeNex
                             //enter it as exact path and send it back
                             retVal = fileName;
                         }
-                        else
-                        {
-                            //enter it as exact path and send it back
-                            retVal = fileName;
-                        }
                     }
 
                     return retVal;
@@ -198,9 +193,8 @@ namespace DorbeNex
 
 
         /// <summary>
-        /// Returns "\Programs\&lt;name&gt;" for a data source in or newly copied to the Programs
-        /// folder, the full path when kept in place or overwritten, and "" on cancel, decline or
-        /// error.
+        /// Returns "\Programs\&lt;name&gt;" for a data source in or copied to the Programs folder,
+        /// the full path when kept in place, and "" on cancel, decline or error.
         /// </summary>
         public string ImportDataSourceDialog()
         {
@@ -271,10 +265,7 @@ namespace DorbeNex
                                     if (result3 == MessageBoxResult.Yes)
                                     {
                                         File.Copy(fileName, Properties.Settings.Default.ProgramsFolder + "\\" + filenametxt, true);
-                                        // After an overwrite, the full path inside the Programs
-                                        // folder is returned, not the "\Programs\" form used after
-                                        // a first copy.
-                                        return Properties.Settings.Default.ProgramsFolder + "\\" + filenametxt;
+                                        return "\\Programs\\" + filenametxt;
                                     }
                                     else
                                     {
@@ -934,8 +925,12 @@ namespace DorbeNex
 
             cmbWebBrowsers.Items.Clear();
 
-            // Only controls of type "WebBrowser" are listed.
+            // Controls of type "WebBrowser" and "ABrowser" are listed.
             foreach (QTPControl ctrl in FindQTPControlsByType("WebBrowser", temp.QTPControls))
+            {
+                cmbWebBrowsers.Items.Add(ctrl.Name);
+            }
+            foreach (QTPControl ctrl in FindQTPControlsByType("ABrowser", temp.QTPControls))
             {
                 cmbWebBrowsers.Items.Add(ctrl.Name);
             }
@@ -960,9 +955,7 @@ namespace DorbeNex
             DorbeNex.QTPEditorWorkSpace workspace = new QTPEditorWorkSpace("");
             QwikTouchProControls.QTPTemplate temp = workspace.OpenTemplate(tempFile);
 
-            // The check requires at least one control, so a template that has timers but no
-            // controls stops here with this message.
-            if (temp == null || temp.QTPControls == null || temp.QTPControls.Count < 1)
+            if (temp == null)
             {
                 MessageBox.Show("Error opening template, or no Program Windows");
                 return;

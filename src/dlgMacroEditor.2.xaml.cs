@@ -287,9 +287,9 @@ namespace DorbeNex
             {
                 case "Add":
                     {
-                        // After each mode the message, prompt, text and condition inputs are
-                        // cleared, so the next macro starts from blank fields; the target and
-                        // action picks are kept.
+                        // After each mode the message, prompt, text, condition and row-filter
+                        // inputs are cleared, so the next macro starts from blank fields; the
+                        // target and action picks are kept.
                         AddUpdateMacro(SelectedControl, false);
                         tbMessage.Text = "";
                         tbPrompt.Text = "";
@@ -335,6 +335,7 @@ namespace DorbeNex
                         break;
                     }
             }
+            lbRowFilters.ItemsSource = null;
         }
 
         private void CancelEditMacro_Click(object sender, RoutedEventArgs e)

@@ -26,7 +26,7 @@ namespace DorbeNex
         /// Validates the dialog, then finds or creates the macro definition for the chosen source
         /// and event, and fills one action with its parameters and conditions. With isInsert the
         /// new action goes to the front of the list, otherwise to the end; in edit mode the
-        /// selected action is rewritten where it already sits.
+        /// selected action is rewritten where it already sits, unless its event was changed.
         /// </summary>
         private void AddUpdateMacro(QTPControl thisSelectedControl, bool isInsert)
         {
@@ -75,7 +75,7 @@ namespace DorbeNex
                     }
                     break;
                 case "Play Sound":
-                    if (tbSound.Text == null)
+                    if (tbSound.Text == null || tbSound.Text == String.Empty)
                     {
                         MessageBox.Show("Select a sound file to play.");
                         return;
@@ -123,11 +123,6 @@ namespace DorbeNex
                     if (cmbTemplateViewers.Text == String.Empty)
                     {
                         MessageBox.Show("Choose a valid Template Viewer");
-                        return;
-                    }
-                    if (tbTemplateFileName.Text == String.Empty)
-                    {
-                        MessageBox.Show("Choose a valid Template Source");
                         return;
                     }
                     if (tbChangeTemplateFileName.Text == String.Empty || tbChangeTemplateFileName.Text == "Browse for Template")
@@ -257,6 +252,13 @@ namespace DorbeNex
                         }
                     }
                     break;
+                case "Set Row Filter":
+                    if (lbRowFilters.Items == null || lbRowFilters.Items.Count == 0)
+                    {
+                        MessageBox.Show("Add some filters first");
+                        return;
+                    }
+                    break;
 
             }
 
@@ -266,6 +268,7 @@ namespace DorbeNex
                     if (tbFolderDataSourceName.Text == String.Empty)
                     {
                         MessageBox.Show("Please Browse to a Valid Folder DataSource");
+                        return;
                     }
                     break;
                 case "Programs":
@@ -357,6 +360,7 @@ namespace DorbeNex
                     if (tbCSVDataSourceName.Text == String.Empty)
                     {
                         MessageBox.Show("Please Browse to a Valid CSV DataSource");
+                        return;
                     }
                     break;
                 case "Electronic Scale Datasource":
@@ -395,6 +399,8 @@ namespace DorbeNex
             {
                 // Data sources are matched by their exact FileName string, so the combo item text
                 // must equal the stored file name.
+                if (_sourceTemplate.GenericDataSources == null)
+                    _sourceTemplate.GenericDataSources = new List<GenericDataSource>();
                 SelectedDataSource = _sourceTemplate.GenericDataSources.Find(gds => gds.FileName == cmbSource.SelectedItem.ToString());
                 if (SelectedDataSource == null)
                 {
@@ -449,21 +455,6 @@ namespace DorbeNex
             thisAction.Action = cmbActions.Text;
             thisAction.Target = cmbTargetControl.Text;
 
-            // Only new actions are added to the list; an edited action is already in it and would
-            // otherwise appear twice.
-            if (!EditMode)
-            {
-                if (isInsert)
-                {
-                    // Insert puts the action at index 0, so it runs before every existing action
-                    // for this event.
-                    thisMacroDef.Actions.Insert(0, thisAction);
-                }
-                else
-                {
-                    thisMacroDef.Actions.Add(thisAction);
-                }
-            }
             thisAction.RemoteIP = tbRemoteServer.Text;
             thisAction.RemotePort = tbRemotePort.Text;
 
@@ -596,18 +587,10 @@ namespace DorbeNex
                     thisAction.Parameters.Add("Browser;" + cmbWebBrowsers.Text);
                     break;
                 case ("Set Row Filter"):
-                    // A row filter action is refused when no filters are listed. The save stops
-                    // here after the macro definition, and any new action, have already been added
-                    // to the lists above.
-                    if (lbRowFilters.Items == null || lbRowFilters.Items.Count == 0)
-                    {
-                        MessageBox.Show("Add some filters first");
-                        return;
-                    }
                     thisAction.Parameters.Add("Target;" + cmbDataControls.SelectedItem.ToString());
                     // Filters are only stored when the list box is bound to a List<Filter>. Filter
-                    // names are joined one per line for display, and the list object itself is
-                    // kept as RowFilters.
+                    // names are joined one per line for display, and a copy of the list is kept as
+                    // RowFilters.
                     if (lbRowFilters.ItemsSource != null && lbRowFilters.ItemsSource.GetType() == typeof(List<Filter>))
                     {
                         List<Filter> filtertest = lbRowFilters.ItemsSource as List<Filter>;
@@ -634,7 +617,7 @@ namespace DorbeNex
                             filterstring += f.FriendlyName + Environment.NewLine;
                         }
                         thisAction.Parameters.Add("Filters;" + filterstring);
-                        thisAction.RowFilters = filtertest;
+                        thisAction.RowFilters = new List<Filter>(filtertest);
                     }
                     break;
                 case ("Refresh DataView"):
@@ -769,9 +752,8 @@ namespace DorbeNex
 
                 case ("FOLDER DATASOURCE"):
                     thisAction.Parameters.Add("DataSource;" + tbFolderDataSourceName.Text);
-                    // Without a source template the Folder data source parameter is kept, but the
-                    // data source is not registered, and the mode and button reset below is
-                    // skipped.
+                    // Without a source template the save stops here: the data source is not
+                    // registered, and the mode and button reset below is skipped.
                     if (_sourceTemplate == null) return;
                    
                     if (_sourceTemplate.GenericDataSources == null)
@@ -802,6 +784,8 @@ namespace DorbeNex
                     QTPEditorWorkSpace workspace2 = new QTPEditorWorkSpace(String.Empty);
                     GenericDataSource thisGDSCSV = workspace2.OpenDataSource(tbCSVDataSourceName.Text);
 
+                    if (_sourceTemplate.GenericDataSources == null)
+                        _sourceTemplate.GenericDataSources = new List<GenericDataSource>();
                     if (_sourceTemplate.GenericDataSources != null)
                     {
                         QwikTouchProControls.DataSources.GenericDataSource dstest = _sourceTemplate.GenericDataSources.Find(gds => gds.FileName == thisGDSCSV.FileName);
@@ -817,6 +801,8 @@ namespace DorbeNex
                     QTPEditorWorkSpace workspace3 = new QTPEditorWorkSpace(String.Empty);
                     GenericDataSource thisGDSSCS = workspace3.OpenDataSource(tbSerialScaleDataSourceName.Text);
 
+                    if (_sourceTemplate.GenericDataSources == null)
+                        _sourceTemplate.GenericDataSources = new List<GenericDataSource>();
                     if (_sourceTemplate.GenericDataSources != null)
                     {
                         QwikTouchProControls.DataSources.GenericDataSource dstest = _sourceTemplate.GenericDataSources.Find(gds => gds.FileName == thisGDSSCS.FileName);
@@ -832,6 +818,8 @@ namespace DorbeNex
                     QTPEditorWorkSpace workspace4 = new QTPEditorWorkSpace(String.Empty);
                     GenericDataSource thisGDSPC = workspace4.OpenDataSource(tbPokerClockDataSourceName.Text);
 
+                    if (_sourceTemplate.GenericDataSources == null)
+                        _sourceTemplate.GenericDataSources = new List<GenericDataSource>();
                     if (_sourceTemplate.GenericDataSources != null)
                     {
                         QwikTouchProControls.DataSources.GenericDataSource dstest = _sourceTemplate.GenericDataSources.Find(gds => gds.FileName == thisGDSPC.FileName);
@@ -842,6 +830,23 @@ namespace DorbeNex
                     }
 
                     break;
+            }
+
+            // An action is added only when this definition does not hold it yet: a new action, or
+            // an edited one whose event was changed, which then leaves the definition it came from.
+            if (!thisMacroDef.Actions.Contains(thisAction))
+            {
+                if (EditMode) MacroTree.thisSelectedMacroDef.Actions.Remove(thisAction);
+                if (isInsert)
+                {
+                    // Insert puts the action at index 0, so it runs before every existing action
+                    // for this event.
+                    thisMacroDef.Actions.Insert(0, thisAction);
+                }
+                else
+                {
+                    thisMacroDef.Actions.Add(thisAction);
+                }
             }
 
             // Conditions from the list items are joined one per line as display text. When the
@@ -879,7 +884,7 @@ namespace DorbeNex
                     conditionstring += f.FriendlyName + " " + thisAction.ConditionType + Environment.NewLine;
                 }
                 thisAction.QTPMacroActionCondition = conditionstring;
-                thisAction.Conditions = filtertest;
+                thisAction.Conditions = new List<Filter>(filtertest);
             }
             else
             {

@@ -32,18 +32,18 @@ namespace DorbeNex
             bInsertAll.Visibility = System.Windows.Visibility.Collapsed;
             bAppendAll.Visibility = System.Windows.Visibility.Collapsed;
 
+            // SelectedAction must be set before the target change, whose refresh reads it, and
+            // before the remote server, port and condition fields are read from it.
+            SelectedAction = MacroTree.thisSelectedAction;
+
             cmbSourceEvent.SelectedItem = MacroTree.thisSelectedMacroDef.Event;
             cmbTargetControl.SelectedItem = MacroTree.thisSelectedAction.Target;
-
-            // SelectedAction must be set before the remote server, port and condition fields are
-            // read from it.
-            SelectedAction = MacroTree.thisSelectedAction;
 
             cmbActions.Text = MacroTree.thisSelectedAction.Action;
             tbRemoteServer.Text = SelectedAction.RemoteIP;
             tbRemotePort.Text = SelectedAction.RemotePort;
 
-
+            ClearCondition();
             // A non-empty Conditions list takes precedence; the single condition string is used
             // only when the list is null or empty.
             if (MacroTree != null
@@ -54,7 +54,7 @@ namespace DorbeNex
                 // Populate the Conditions List
 
                 lbConditions.ItemsSource = null;  
-                lbConditions.ItemsSource = SelectedAction.Conditions;
+                lbConditions.ItemsSource = new List<QwikTouchProControls.Filter>(SelectedAction.Conditions);
                 // Clears the single condition string so the action holds only the list form of its
                 // conditions.
                 SelectedAction.QTPMacroActionCondition = string.Empty;

@@ -26,11 +26,10 @@ namespace DorbeNex
       foreach (System.Windows.Controls.StackPanel child in this.spParameters.Children)
         child.Visibility = System.Windows.Visibility.Collapsed;
       this.gbParameters.Visibility = System.Windows.Visibility.Visible;
-      // list stays null when no action is selected or it has no parameters. Many branches below
-      // check only list.Count and would throw a NullReferenceException in edit mode in that case.
-      // Only some branches add a null check.
-      List<string> list = (List<string>) null;
-      if (this.SelectedAction != null && this.SelectedAction.Parameters != null)
+      // list stays empty when no action is selected, it has no parameters, or another action is now
+      // chosen, so edit mode restores only the parameters of the action being edited.
+      List<string> list = new List<string>();
+      if (this.SelectedAction != null && this.SelectedAction.Parameters != null && this.SelectedAction.Action == this.cmbActions.Text)
         list = this.SelectedAction.Parameters;
       // These checks are independent if statements, not else-if, so one action can show more than
       // one panel. CHANGE VIDEO, for example, also matches the video group below.
@@ -45,10 +44,9 @@ namespace DorbeNex
       if (this.cmbActions.Text.ToUpper() == "SHOW PROMPT")
       {
         this.spShowPrompt.Visibility = System.Windows.Visibility.Visible;
-        // The already-running panel is not a child of spParameters' visible set by default. The
-        // prompt and show-template branches show it, and the close and refresh branches below hide
-        // it again.
-        this.TemplateAlreadyRunningPanel.Visibility = System.Windows.Visibility.Visible;
+        // The already-running panel is not a child of spParameters' visible set by default. Only the
+        // show-template branch shows it; the prompt, close and refresh branches hide it.
+        this.TemplateAlreadyRunningPanel.Visibility = System.Windows.Visibility.Collapsed;
         if (this.EditMode && list.Count >= 1)
           this.tbPrompt.Text = list[0].Split(';')[1];
       }
@@ -156,18 +154,12 @@ namespace DorbeNex
           this.cmbVideoSources.Text = list[0].Split(';')[1];
         }
       }
-      // For CHANGE VIDEO the target name has already been added by the branch above, so this adds
-      // it to cmbVideoSources a second time.
+      // For CHANGE VIDEO the target name has already been restored by the branch above.
       if (this.cmbActions.Text.ToUpper() == "CHANGE VIDEO")
       {
         this.spVideoSource.Visibility = System.Windows.Visibility.Visible;
         if (this.EditMode)
         {
-          if (list.Count >= 1)
-          {
-            this.cmbVideoSources.Items.Add((object) list[0].Split(';')[1]);
-            this.cmbVideoSources.Text = list[0].Split(';')[1];
-          }
           if (list.Count >= 2)
             this.tbNewVideoSourceFileName.Text = list[1].Split(';')[1];
         }
@@ -403,6 +395,8 @@ namespace DorbeNex
         this.tbHiddenSourceTemplateName.Text = this._sourceTemplate.FileName;
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataGrid", this._sourceTemplate.QTPControls))
           this.cmbDataControls.Items.Add((object) control.Name);
+        foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataList", this._sourceTemplate.QTPControls))
+          this.cmbDataControls.Items.Add((object) control.Name);
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataView", this._sourceTemplate.QTPControls))
           this.cmbDataControls.Items.Add((object) control.Name);
         if (this.cmbDataControls.Items.Count > 0)
@@ -411,10 +405,12 @@ namespace DorbeNex
         {
           // Row filters saved on the action take precedence. The single-filter positional form
           // (control, column, operator, value) is used only when there are none.
-          if (this.SelectedAction != null && this.SelectedAction.RowFilters != null && this.SelectedAction.RowFilters.Count > 0)
+          if (list.Count >= 1 && this.SelectedAction.RowFilters != null && this.SelectedAction.RowFilters.Count > 0)
           {
+            this.cmbDataControls.Items.Add((object) list[0].Split(';')[1]);
+            this.cmbDataControls.Text = list[0].Split(';')[1];
             this.lbRowFilters.ItemsSource = (IEnumerable) null;
-            this.lbRowFilters.ItemsSource = (IEnumerable) this.SelectedAction.RowFilters;
+            this.lbRowFilters.ItemsSource = (IEnumerable) new List<QwikTouchProControls.Filter>(this.SelectedAction.RowFilters);
             // Any filter type other than "AND" restores the Or choice. rbAdd is the And option.
             if (this.SelectedAction.RowFilterType.ToUpper() == "AND")
               this.rbAdd.IsChecked = new bool?(true);
@@ -514,11 +510,9 @@ namespace DorbeNex
       if (this.cmbTargetControl.Text.ToUpper() == "TIMER")
       {
         this.spTimers.Visibility = System.Windows.Visibility.Visible;
-        // The timer list is cleared only when the template has timers, so otherwise earlier
-        // entries remain.
+        this.cmbTimers.Items.Clear();
         if (this._sourceTemplate != null && this._sourceTemplate.QTPTimers != null && this._sourceTemplate.QTPTimers.Count > 0)
         {
-          this.cmbTimers.Items.Clear();
           foreach (QwikTouchProControls.QTPTimer qtpTimer in this._sourceTemplate.QTPTimers)
             this.cmbTimers.Items.Add((object) qtpTimer.Name);
         }

@@ -102,8 +102,8 @@ namespace DorbeNex
         }
 
         /// <summary>
-        /// Same flow as lbImportDataControl_Click, but it fills cmbDataControlsRDV. It also
-        /// overwrites the same hidden template name.
+        /// Same flow as lbImportDataControl_Click, but it fills cmbDataControlsRDV and records the
+        /// file in tbHiddenSourceTemplateNameRDV.
         /// </summary>
         private void lbImportDataControlRDV_Click(object sender, RoutedEventArgs e)
         {
@@ -111,7 +111,7 @@ namespace DorbeNex
 
             if (filename == "") return;
 
-            tbHiddenSourceTemplateName.Text = filename;
+            tbHiddenSourceTemplateNameRDV.Text = filename;
             QTPEditorWorkSpace qtpews = new QTPEditorWorkSpace("");
             QTPTemplate datagrid = qtpews.OpenTemplate(filename);
 
@@ -341,9 +341,7 @@ namespace DorbeNex
         }
 
         /// <summary>
-        /// Unlike the other builders, this adds the expression as a new item. Index 0 is then
-        /// selected, which stays the first item, so the new entry is selected only when the list
-        /// was empty.
+        /// Unlike the other builders, this adds the expression as a new item and selects it.
         /// </summary>
         private void BrowseForTemplateViewer_Click(object sender, RoutedEventArgs e)
         {
@@ -356,8 +354,7 @@ namespace DorbeNex
             if (dscb.ShowDialog().GetValueOrDefault() == false) return;
 
             cmbTemplateViewers.Items.Add("=[" + dscb.sType + "." + dscb.sControl + "." + dscb.sValue + "." + dscb.sStringFormat + "]");
-            if (cmbTemplateViewers.Items.Count > 0)
-                cmbTemplateViewers.SelectedIndex = 0;
+            cmbTemplateViewers.SelectedIndex = cmbTemplateViewers.Items.Count - 1;
         }
 
         private void BrowseForDataGridRowSource_Click(object sender, RoutedEventArgs e)
@@ -429,12 +426,9 @@ namespace DorbeNex
                 t = _sourceTemplate;
             }
             
-            // The checks use cmbDataControls while the value is read from selectionControls. With
-            // nothing selected and empty text, SelectedItem is null and ToString throws.
+            // The checks use cmbDataControls while the value is read from selectionControls.
             string sControlName = string.Empty;
             if (cmbDataControls.SelectedItem != null)
-                sControlName = selectionControls.SelectedItem.ToString();
-            else if (cmbDataControls.Text == "" || cmbDataControls.Text == null)
                 sControlName = selectionControls.SelectedItem.ToString();
             else
                 sControlName = selectionControls.Text;
@@ -480,8 +474,8 @@ namespace DorbeNex
                     //KeyStroke Data Port - Line Item has same fields list as LineItem class.
                     PropertyInfo[] propertyInfos;
                     // Columns for this type come from the public properties of KSDataPortLineItem,
-                    // not from a data file. The list is not cleared here, so repeated selections
-                    // add the names again.
+                    // not from a data file.
+                    cmbDataControlColumns.Items.Clear();
                     propertyInfos = typeof(KSDataPortLineItem).GetProperties();
                     foreach (PropertyInfo p in propertyInfos)
                     {

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using System.Threading;
 using QwikTouchProControls.DataSources;
-using QwikTouchProControls.QwikTouchPro_Designer;
 
 namespace DorbeNex
 {
@@ -71,6 +70,7 @@ namespace DorbeNex
             this.cmbTargetControl.Items.Add("Web Browser");
             this.cmbTargetControl.Items.Add("Timer");
             this.cmbTargetControl.Items.Add("Data Grid");
+            this.cmbTargetControl.Items.Add("Data List");
             this.cmbTargetControl.Items.Add("Data View");
             this.cmbTargetControl.Items.Add("Folder Datasource");
             this.cmbTargetControl.Items.Add("CSV Datasource");

@@ -120,17 +120,13 @@ namespace DorbeNex
                 foreach (QwikTouchProControls.QTPControl qc in _selectedControls)
                 {
                     if (qc.QTPMacroDefs == null) qc.QTPMacroDefs = new List<QwikTouchProControls.QTPMacroDef>();
-                    // Source is taken from SelectedControl, not from each control in the loop, so
-                    // every control's definition names the same source.
-                    DefToAdd.Source = SelectedControl.Name;
+                    DefToAdd.Source = qc.Name;
                     DefToAdd.Event = cmbSourceEvent.SelectedItem.ToString();
                     QwikTouchProControls.QTPMacroDef AddTo = qc.QTPMacroDefs.Find(md => md.Event == cmbSourceEvent.SelectedItem.ToString());
                     if (AddTo == null)
                     {
-                        // When several controls have no definition for this event, the same
-                        // DefToAdd object is added to each of them, so a later edit to one shows
-                        // in all.
-                        qc.QTPMacroDefs.Add(DefToAdd);
+                        // Each control gets its own definition, holding the loaded actions.
+                        qc.QTPMacroDefs.Add(new QwikTouchProControls.QTPMacroDef() { Source = DefToAdd.Source, Event = DefToAdd.Event, Actions = new List<QwikTouchProControls.QTPMacroAction>(DefToAdd.Actions) });
                     } else 
                     {
                         if (Append)
@@ -252,10 +248,9 @@ namespace DorbeNex
                     foreach (QwikTouchProControls.Filter f in MacroTree.thisSelectedConditions)
                         MacroTree.thisSelectedAction.Conditions.Add(f);
                     string ConditionString = string.Empty;
-                    // The display text is rebuilt only from the newly selected conditions, one
-                    // friendly name per line, so conditions that were there before are left out of
-                    // it.
-                    foreach (QwikTouchProControls.Filter f in MacroTree.thisSelectedConditions)
+                    // The display text is rebuilt from all of the action's conditions, one friendly
+                    // name per line.
+                    foreach (QwikTouchProControls.Filter f in MacroTree.thisSelectedAction.Conditions)
                         ConditionString = ConditionString + f.FriendlyName + System.Environment.NewLine;
                     MacroTree.thisSelectedAction.QTPMacroActionCondition = ConditionString;
                 }
