@@ -46,6 +46,8 @@ namespace DorbeNex.Dialogs
         {
             SetBindings();
             SetStops();
+            // A gradient with no stops yet starts from the default white-to-grey pair.
+            if (thisQTPGradient.GradientStops == null) AddDefaultStop();
         }
 
         private void SetStops()

@@ -12,8 +12,6 @@ using ColorPickerControl;
 using System.ComponentModel;
 using System.Windows.Markup;
 using QwikTouchProControls;
-using QwikTouchProControls.Types;
-using QwikTouchProControls.SerializeObjects;
 
 namespace DorbeNex.Dialogs
 {
@@ -104,8 +102,10 @@ namespace DorbeNex.Dialogs
             myBinding1.Source = thisQTPGradientStop;
             myBinding1.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             myBinding1.Path = new PropertyPath("Offset");
+            myBinding1.StringFormat = "0.##";
 
-            // Bound to the stop object's unrounded Offset, not this control's rounded property.
+            // Bound to the stop object's unrounded Offset, shown to two places like this control's
+            // rounded property.
             tOffset.SetBinding(TextBlock.TextProperty, myBinding1);
         }
 

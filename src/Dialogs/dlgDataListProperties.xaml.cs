@@ -76,10 +76,9 @@ namespace DorbeNex.Dialogs
                 // reassigned to make the ListBox show the current contents.
                 this.lbCurrentConditionalTemplates.ItemsSource = null;
                 this.lbCurrentConditionalTemplates.ItemsSource = datalist.DataListConditions;
-                // Conditions now refers to the same list object as the control's
-                // DataListConditions, so Add and Remove change that list directly rather than a
-                // copy.
-                this.Conditions = datalist.DataListConditions;
+                // Conditions is a copy of the control's DataListConditions, so Cancel leaves the
+                // control's list as it was.
+                this.Conditions = datalist.DataListConditions == null ? null : new List<string>(datalist.DataListConditions);
 
                 // A null or empty filter leaves the row-filter controls at their XAML defaults.
                 if (datalist.DefaultRowFilter != null && datalist.DefaultRowFilter != "")
@@ -151,9 +150,8 @@ namespace DorbeNex.Dialogs
             ScrollPageDelay = (decimal)PageDelaySpinner.Value;
             ScrollItemsPerPage = (decimal)ScrollCountSpinner.Value;
 
-            // The filter is always rebuilt, even when blank. With the cleared defaults it becomes
-            // ";=;", which still splits into three parts when the dialog is reopened.
-            DefaultRowFilter = cmbDataControlColumns.Text + ";" + cmbOperators.Text + ";" + tbRowFilterValue.Text;
+            // The filter is rebuilt from the fields; with no column chosen it is saved blank.
+            DefaultRowFilter = cmbDataControlColumns.Text == "" ? "" : cmbDataControlColumns.Text + ";" + cmbOperators.Text + ";" + tbRowFilterValue.Text;
 
             this.DialogResult = true;
         }
@@ -231,6 +229,7 @@ namespace DorbeNex.Dialogs
                             }
                         } // not in programs folder
                     }
+                    RefreshDefaultRowFilter();
                 }
                 catch (Exception ex)
                 {
@@ -547,9 +546,8 @@ namespace DorbeNex.Dialogs
 
             if ((bool)f.ShowDialog())
             {
-                // Produces a bound value such as "=[Type.Control.Value]", with any string format
-                // appended inside the brackets.
-                this.tbRowFilterValue.Text = "=[" + f.sType + "." + f.sControl + "." + f.sValue + f.sStringFormat + "]";
+                // Produces a bound value "=[Type.Control.Value.Format]", as the other builders do.
+                this.tbRowFilterValue.Text = "=[" + f.sType + "." + f.sControl + "." + f.sValue + "." + f.sStringFormat + "]";
             }
         }
 

@@ -444,7 +444,7 @@ namespace DorbeNex.Dialogs {
             } else {
                 try {
                     QTPEditorWorkSpace workSpace = new QTPEditorWorkSpace("");
-                    workSpace.SaveQTPObject(_DataSourceFile, dataSource);
+                    workSpace.SaveQTPObject(workSpace.ConvertProgramFolder(_DataSourceFile), dataSource);
                     DialogResult = true;
                 } catch (Exception ex) {
                     MessageBox.Show("Error Saving DataSource : " + ex.Message.ToString());
@@ -542,7 +542,10 @@ namespace DorbeNex.Dialogs {
         }
 
         private void chkHasColumnHeaders_Checked(object sender, RoutedEventArgs e) {
-            CreateCSVDataSource();
+            // The XAML default raises Checked during InitializeComponent; only a later check acts.
+            if (IsLoaded) {
+                CreateCSVDataSource();
+            }
         }
 
         private void chkHasColumnHeaders_Unchecked(object sender, RoutedEventArgs e) {
@@ -674,13 +677,6 @@ namespace DorbeNex.Dialogs {
             string[] parts = CurrentVariables.SelectedItems[0].ToString().Split(',');
             if (parts.Length > 0) {
                 string variableName = parts[0];
-                // A caret at 0 appends the variable to the end rather than putting it at the
-                // start, so a variable can never be inserted at the very beginning of the text by
-                // this method.
-                if (tbCalculation.CaretIndex == 0) {
-                    tbCalculation.Text += string.Format("[{0}]", variableName);
-                    return;
-                }
                 tbCalculation.Text = tbCalculation.Text.Insert(tbCalculation.CaretIndex, string.Format("[{0}]", variableName));
             }
         }

@@ -40,11 +40,9 @@ namespace DorbeNex.Dialogs
                 else if (value == "g") rbDateTime.IsChecked = true;
                 else if (value != "" && value != null)
                 {
-                    // Custom is checked before the text is set, so its Checked handler previews
-                    // the text left from before, and the preview shows the new format only after a
-                    // key press.
-                    rbCustom.IsChecked = true;
+                    // The text is set before Custom is checked, so its Checked handler previews it.
                     tCustomFormat.Text = value;
+                    rbCustom.IsChecked = true;
                 }
                 else
                     rbShortTime.IsChecked = true;
@@ -75,10 +73,10 @@ namespace DorbeNex.Dialogs
                 else return "PlainText"; 
             }
             set {
-                // The match ignores case, and anything unrecognised selects Plain Text. A null
-                // value throws here.
-                if(value.ToString().ToUpper() =="TEXT") rbText.IsChecked = true ;
-                else if(value.ToString().ToUpper() =="HEADERTEXT") rbHeaderText.IsChecked = true ;
+                // The match ignores case, and anything unrecognised, null included, selects Plain
+                // Text.
+                if((value ?? "").ToUpper() =="TEXT") rbText.IsChecked = true ;
+                else if((value ?? "").ToUpper() =="HEADERTEXT") rbHeaderText.IsChecked = true ;
                 else rbPlainText.IsChecked = true ;
              }
         }

@@ -75,6 +75,7 @@ namespace DorbeNex.Dialogs
             QTPControl fakeDSControl = new QTPControl();
             fakeDSControl.Type = "GenericDataSource";
             fakeDSControl.Name = selectedDS.FileName;
+            if (selectedDS.MacroDefs == null) selectedDS.MacroDefs = new List<QTPMacroDef>();
             fakeDSControl.QTPMacroDefs = selectedDS.MacroDefs;
             controlBucket.Add(fakeDSControl);
             dlgMacroEditor macroEditor = new dlgMacroEditor(controlBucket, this._activeWorkSpace.WorkspaceTemplate) {  Owner = this };
@@ -109,6 +110,7 @@ namespace DorbeNex.Dialogs
                 // Only the template's reference is removed; controls that still point at this data
                 // source are left as they are.
                 _activeWorkSpace.WorkspaceTemplate.GenericDataSources.Remove(selectedDS);
+                _activeWorkSpace.WorkspaceTemplate.isDirty = true;
                 BindListBox();
             }
             e.Handled = true;

@@ -27,9 +27,9 @@ namespace DorbeNex.Dialogs
         public string sType
         {
             get { return _sType; }
-            // Setting the value appends it to the combo's items as well as showing it, so a loaded
-            // expression can be displayed before the lists are filled in Window_Loaded.
-            set { _sType = value; cmbControlType.Items.Add(value); cmbControlType.Text = value; }
+            // Setting the value shows it, adding it to the combo's items only when it is not one
+            // of the types the constructor filled in.
+            set { _sType = value; if (!cmbControlType.Items.Contains(value)) cmbControlType.Items.Add(value); cmbControlType.Text = value; }
         }
         public string sControl
         {
@@ -58,11 +58,11 @@ namespace DorbeNex.Dialogs
         {
             InitializeComponent();
             _SourceTemplate = SourceTemplate;
+            AddControlTypes();
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            AddControlTypes();
         }
 
         private void AddControlTypes()

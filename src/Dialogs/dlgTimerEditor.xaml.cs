@@ -109,10 +109,6 @@ namespace DorbeNex.Dialogs
             ResetInputBoxes();
         }
 
-        /// <summary>
-        /// RepeatCountSpinner is left as is, so the last repeat count carries into the next new
-        /// timer.
-        /// </summary>
         void ResetInputBoxes()
         {
             tbTimerName.Text = "";
@@ -122,6 +118,7 @@ namespace DorbeNex.Dialogs
             MinutesSpinner.Value = 0;
             SecondsSpinner.Value = 0;
             MilliSecondsSpinner.Value = 0;
+            RepeatCountSpinner.Value = 0;
         }
 
         private void lbCurrentTimers_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -191,6 +188,12 @@ namespace DorbeNex.Dialogs
                 _activeWorkSpace.WorkspaceTemplate.QTPTimers.Remove(lbCurrentTimers.SelectedItem as QTPTimer);
                 BindListBox();
             }
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            // True lets the caller mark the template changed.
+            DialogResult = true;
         }
     }
 }
