@@ -14,9 +14,9 @@ namespace DorbeNex
       // Passing true lets the splash fade out on its own once the main window loads.
       ss.Show(true);
       App app = new App();
-      // Applies the App.xaml settings, including StartupUri, before the message loop starts.
+      // Applies the App.xaml settings before the message loop starts; the main window is built in code.
       app.InitializeComponent();
-      app.Run();
+      app.Run(new MainWindow());
     }
     #endregion
   }

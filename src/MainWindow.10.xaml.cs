@@ -8,7 +8,7 @@ namespace DorbeNex
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Microsoft.Windows.Controls.Ribbon.RibbonWindow
+    public partial class MainWindow : System.Windows.Controls.Ribbon.RibbonWindow
     {
         /// <summary>
         /// Only the move is forced here; the event is marked handled only when the command carries

@@ -1,13 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
 using Microsoft.Win32;
 using QwikTouchProControls;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.Xml.Serialization;
-using Awesomium.Core;
 using System.Windows.Automation;
 using System.Windows.Interop;
 
@@ -248,6 +249,17 @@ namespace DorbeNex
             ContentRendered += RibbonWindow_ContentRendered;
 
             InitializeCommandBindings();
+            // Nudge moves, tweak resizes (Shift), Ctrl+Tab steps through the templates.
+            AddKeyBinding(NudgeLeftCommand, Key.Left, ModifierKeys.None);
+            AddKeyBinding(NudgeRightCommand, Key.Right, ModifierKeys.None);
+            AddKeyBinding(NudgeUpCommand, Key.Up, ModifierKeys.None);
+            AddKeyBinding(NudgeDownCommand, Key.Down, ModifierKeys.None);
+            AddKeyBinding(TweakLeftCommand, Key.Left, ModifierKeys.Shift);
+            AddKeyBinding(TweakRightCommand, Key.Right, ModifierKeys.Shift);
+            AddKeyBinding(TweakUpCommand, Key.Up, ModifierKeys.Shift);
+            AddKeyBinding(TweakDownCommand, Key.Down, ModifierKeys.Shift);
+            AddKeyBinding(NextTabCommand, Key.Tab, ModifierKeys.Control);
+            AddKeyBinding(PreviousTabCommand, Key.Tab, ModifierKeys.Control | ModifierKeys.Shift);
 
             Ribbon ribbon = CreateRibbon();
             CreateDockManager();
@@ -265,9 +277,9 @@ namespace DorbeNex
         /// CanExecute handler, WPF treats the binding as executable whenever it has an Executed
         /// handler.
         /// </summary>
-        private CommandBinding AddCommandBinding(CanExecuteRoutedEventHandler canExecute, ExecutedRoutedEventHandler executed)
+        private CommandBinding AddCommandBinding(RoutedUICommand command, CanExecuteRoutedEventHandler canExecute, ExecutedRoutedEventHandler executed)
         {
-            CommandBinding binding = new CommandBinding();
+            CommandBinding binding = new CommandBinding(command);
             if (canExecute != null)
                 binding.CanExecute += canExecute;
             if (executed != null)
@@ -276,6 +288,56 @@ namespace DorbeNex
             // return value still gets a live binding.
             CommandBindings.Add(binding);
             return binding;
+        }
+
+        private void AddKeyBinding(RoutedUICommand command, Key key, ModifierKeys modifiers)
+        {
+            InputBindings.Add(new KeyBinding(command, key, modifiers));
+        }
+
+        /// <summary>
+        /// Gives a ribbon control its command, its label and, where the handler reads one, its
+        /// command parameter.
+        /// </summary>
+        private static T Join<T>(T control, ICommand command, string label, object parameter = null) where T : Control
+        {
+            if (control is RibbonSplitButton)
+            {
+                RibbonSplitButton split = control as RibbonSplitButton;
+                split.Command = command;
+                split.CommandParameter = parameter;
+                split.Label = label;
+            }
+            else if (control is MenuItem)
+            {
+                MenuItem item = control as MenuItem;
+                item.Command = command;
+                item.CommandParameter = parameter;
+                item.Header = label;
+            }
+            else
+            {
+                ButtonBase button = control as ButtonBase;
+                button.Command = command;
+                button.CommandParameter = parameter;
+                if (control is RibbonButton) (control as RibbonButton).Label = label;
+                else if (control is RibbonToggleButton) (control as RibbonToggleButton).Label = label;
+                else if (control is RibbonRadioButton) (control as RibbonRadioButton).Label = label;
+            }
+            return control;
+        }
+
+        /// <summary>
+        /// Attaches a ribbon spinner to its handler with a label and a range that fit its property.
+        /// </summary>
+        private static void SetSpinner(QTPSpinner spinner, RoutedEventHandler handler, string label, decimal min, decimal max, decimal increment, int decimalPlaces)
+        {
+            spinner.SpinnerValueChanged += handler;
+            spinner.LabelText = label;
+            spinner.MinValue = min;
+            spinner.MaxValue = max;
+            spinner.Increment = increment;
+            spinner.DecimalPlaces = decimalPlaces;
         }
 
         /// <summary>
@@ -298,121 +360,121 @@ namespace DorbeNex
         /// </summary>
         private void InitializeCommandBindings()
         {
-            cbNewTemplate = AddCommandBinding(null, cbNewTemplate_Executed);
-            cbOpenTemplate = AddCommandBinding(null, cbOpenTemplate_Executed);
-            cbSaveTemplate = AddCommandBinding(null, cbSaveTemplate_Executed);
-            cbSaveTemplateAs = AddCommandBinding(null, cbSaveTemplateAs_Executed);
+            cbNewTemplate = AddCommandBinding(NewTemplateCommand, null, cbNewTemplate_Executed);
+            cbOpenTemplate = AddCommandBinding(OpenTemplateCommand, null, cbOpenTemplate_Executed);
+            cbSaveTemplate = AddCommandBinding(SaveTemplateCommand, null, cbSaveTemplate_Executed);
+            cbSaveTemplateAs = AddCommandBinding(SaveTemplateAsCommand, null, cbSaveTemplateAs_Executed);
             // cbCloseActiveTemplate_CanExecute also gates template properties, preview, refresh,
             // background and template macro commands. Any change to it affects all of them.
-            cbCloseActiveTemplate = AddCommandBinding(cbCloseActiveTemplate_CanExecute, cbCloseActiveTemplate_Executed);
-            cbAbout = AddCommandBinding(null, cbAbout_Executed);
-            cbActiveTemplateProperties = AddCommandBinding(cbCloseActiveTemplate_CanExecute, cbActiveTemplateProperties_Executed);
-            cbNextTab = AddCommandBinding(cbNextTab_CanExecute, cbNextTab_Executed);
+            cbCloseActiveTemplate = AddCommandBinding(CloseActiveTemplateCommand, cbCloseActiveTemplate_CanExecute, cbCloseActiveTemplate_Executed);
+            cbAbout = AddCommandBinding(AboutCommand, null, cbAbout_Executed);
+            cbActiveTemplateProperties = AddCommandBinding(ActiveTemplatePropertiesCommand, cbCloseActiveTemplate_CanExecute, cbActiveTemplateProperties_Executed);
+            cbNextTab = AddCommandBinding(NextTabCommand, cbNextTab_CanExecute, cbNextTab_Executed);
             // Previous-template reuses the next-tab check, so both directions are enabled under
             // the same condition.
-            cbPreviousTemplate = AddCommandBinding(cbNextTab_CanExecute, cbPreviousTemplate_Executed);
-            cbRecentTemplates = AddCommandBinding(null, cbRecentTemplates_Executed);
-            cbCopy = AddCommandBinding(cbCopy_CanExecute, cbCopy_Executed);
-            cbPaste = AddCommandBinding(cbPaste_CanExecute, cbPaste_Executed);
-            cbPasteSpecial = AddCommandBinding(cbPaste_CanExecute, cbPasteSpecial_Executed);
-            cbPasteSpecialMacros = AddCommandBinding(cbPasteSpecialMacros_CanExecute, cbPasteSpecialMacros_Executed);
-            cbDelete = AddCommandBinding(cbDelete_CanExecute, cbDelete_Executed);
-            cbUndo = AddCommandBinding(cbUndo_CanExecute, cbUndo_Executed);
-            cbRedo = AddCommandBinding(cbRedo_CanExecute, cbRedo_Executed);
-            cbPreviewTemplate = AddCommandBinding(cbCloseActiveTemplate_CanExecute, cbPreviewTemplate_Executed);
+            cbPreviousTemplate = AddCommandBinding(PreviousTabCommand, cbNextTab_CanExecute, cbPreviousTemplate_Executed);
+            cbRecentTemplates = AddCommandBinding(RecentTemplatesCommand, null, cbRecentTemplates_Executed);
+            cbCopy = AddCommandBinding(CopyCommand, cbCopy_CanExecute, cbCopy_Executed);
+            cbPaste = AddCommandBinding(PasteCommand, cbPaste_CanExecute, cbPaste_Executed);
+            cbPasteSpecial = AddCommandBinding(PasteSpecialCommand, cbPaste_CanExecute, cbPasteSpecial_Executed);
+            cbPasteSpecialMacros = AddCommandBinding(PasteSpecialMacrosCommand, cbPasteSpecialMacros_CanExecute, cbPasteSpecialMacros_Executed);
+            cbDelete = AddCommandBinding(DeleteCommand, cbDelete_CanExecute, cbDelete_Executed);
+            cbUndo = AddCommandBinding(MyUndoCommand, cbUndo_CanExecute, cbUndo_Executed);
+            cbRedo = AddCommandBinding(MyRedoCommand, cbRedo_CanExecute, cbRedo_Executed);
+            cbPreviewTemplate = AddCommandBinding(PreviewTemplateCommand, cbCloseActiveTemplate_CanExecute, cbPreviewTemplate_Executed);
             // Refresh shares its Executed handler with cbTemplateViewerRefresh below. Both run
             // tbRefreshTemplate_Click and differ only in their CanExecute check.
-            cbRefreshTemplate = AddCommandBinding(cbCloseActiveTemplate_CanExecute, tbRefreshTemplate_Click);
-            cbTemplateSolidBackground = AddCommandBinding(cbCloseActiveTemplate_CanExecute, bSolidTemplateFill_Click);
-            cbTemplateGradientBackground = AddCommandBinding(cbCloseActiveTemplate_CanExecute, bGradientTemplateFill_Click);
-            cbTemplateImageBackground = AddCommandBinding(cbCloseActiveTemplate_CanExecute, bImageTemplateFill_Click);
-            cbTemplateClearBackground = AddCommandBinding(cbCloseActiveTemplate_CanExecute, bClearTemplateBackground_Click);
-            cbEditTemplateMacros = AddCommandBinding(cbCloseActiveTemplate_CanExecute, tbEditTemplateMacros_Click);
-            cbDeleteTemplateMacros = AddCommandBinding(cbCloseActiveTemplate_CanExecute, tbDeleteTemplateMacros_Click);
+            cbRefreshTemplate = AddCommandBinding(RefreshTemplateCommand, cbCloseActiveTemplate_CanExecute, tbRefreshTemplate_Click);
+            cbTemplateSolidBackground = AddCommandBinding(TemplateSolidBackgroundCommand, cbCloseActiveTemplate_CanExecute, bSolidTemplateFill_Click);
+            cbTemplateGradientBackground = AddCommandBinding(TemplateGradientBackgroundCommand, cbCloseActiveTemplate_CanExecute, bGradientTemplateFill_Click);
+            cbTemplateImageBackground = AddCommandBinding(TemplateImageBackgroundCommand, cbCloseActiveTemplate_CanExecute, bImageTemplateFill_Click);
+            cbTemplateClearBackground = AddCommandBinding(TemplateClearBackgroundCommand, cbCloseActiveTemplate_CanExecute, bClearTemplateBackground_Click);
+            cbEditTemplateMacros = AddCommandBinding(EditTemplateMacrosCommand, cbCloseActiveTemplate_CanExecute, tbEditTemplateMacros_Click);
+            cbDeleteTemplateMacros = AddCommandBinding(DeleteTemplateMacrosCommand, cbCloseActiveTemplate_CanExecute, tbDeleteTemplateMacros_Click);
             // Drag handle and hit test reuse the copy check, so they enable under the same
             // condition as copy.
-            cbDragHandle = AddCommandBinding(cbCopy_CanExecute, cbDragHandle_Executed);
-            cbHitTest = AddCommandBinding(cbCopy_CanExecute, cbHitTest_Executed);
+            cbDragHandle = AddCommandBinding(DragHandleCommand, cbCopy_CanExecute, cbDragHandle_Executed);
+            cbHitTest = AddCommandBinding(HitTestCommand, cbCopy_CanExecute, cbHitTest_Executed);
             // Vertical align and same-size share this horizontal-align check.
-            cbAlignHorizontal = AddCommandBinding(cbAlignHorizontal_CanExecute, cbAlignHorizontal_Executed);
-            cbAlignVertical = AddCommandBinding(cbAlignHorizontal_CanExecute, cbAlignVertical_Executed);
-            cbSameSize = AddCommandBinding(cbAlignHorizontal_CanExecute, cbSameSize_Executed);
-            cbFreeze = AddCommandBinding(cbFreeze_CanExecute, cbFreeze_Executed);
-            cbThaw = AddCommandBinding(cbThaw_CanExecute, cbThaw_Executed);
+            cbAlignHorizontal = AddCommandBinding(AlignHorizontalCommand, cbAlignHorizontal_CanExecute, cbAlignHorizontal_Executed);
+            cbAlignVertical = AddCommandBinding(AlignVerticalCommand, cbAlignHorizontal_CanExecute, cbAlignVertical_Executed);
+            cbSameSize = AddCommandBinding(SameSizeCommand, cbAlignHorizontal_CanExecute, cbSameSize_Executed);
+            cbFreeze = AddCommandBinding(FreezeCommand, cbFreeze_CanExecute, cbFreeze_Executed);
+            cbThaw = AddCommandBinding(ThawCommand, cbThaw_CanExecute, cbThaw_Executed);
             // All nudge and tweak commands share one CanExecute handler, so they are always
             // enabled or disabled together.
-            cbNudgeLeft = AddCommandBinding(cbNudge_CanExecute, cbNudgeLeft_Executed);
-            cbNudgeRight = AddCommandBinding(cbNudge_CanExecute, cbNudgeRight_Executed);
-            cbNudgeUp = AddCommandBinding(cbNudge_CanExecute, cbNudgeUp_Executed);
-            cbNudgeDown = AddCommandBinding(cbNudge_CanExecute, cbNudgeDown_Executed);
-            cbTweakLeft = AddCommandBinding(cbNudge_CanExecute, cbTweakLeft_Executed);
-            cbTweakRight = AddCommandBinding(cbNudge_CanExecute, cbTweakRight_Executed);
-            cbTweakUp = AddCommandBinding(cbNudge_CanExecute, cbTweakUp_Executed);
-            cbTweakDown = AddCommandBinding(cbNudge_CanExecute, cbTweakDown_Executed);
-            cbSendToBack = AddCommandBinding(cbSendToBack_CanExecute, cbSendToBack_Executed);
+            cbNudgeLeft = AddCommandBinding(NudgeLeftCommand, cbNudge_CanExecute, cbNudgeLeft_Executed);
+            cbNudgeRight = AddCommandBinding(NudgeRightCommand, cbNudge_CanExecute, cbNudgeRight_Executed);
+            cbNudgeUp = AddCommandBinding(NudgeUpCommand, cbNudge_CanExecute, cbNudgeUp_Executed);
+            cbNudgeDown = AddCommandBinding(NudgeDownCommand, cbNudge_CanExecute, cbNudgeDown_Executed);
+            cbTweakLeft = AddCommandBinding(TweakLeftCommand, cbNudge_CanExecute, cbTweakLeft_Executed);
+            cbTweakRight = AddCommandBinding(TweakRightCommand, cbNudge_CanExecute, cbTweakRight_Executed);
+            cbTweakUp = AddCommandBinding(TweakUpCommand, cbNudge_CanExecute, cbTweakUp_Executed);
+            cbTweakDown = AddCommandBinding(TweakDownCommand, cbNudge_CanExecute, cbTweakDown_Executed);
+            cbSendToBack = AddCommandBinding(SendToBackCommand, cbSendToBack_CanExecute, cbSendToBack_Executed);
             // Bring-to-front reuses the send-to-back check.
-            cbBringToFront = AddCommandBinding(cbSendToBack_CanExecute, cbBringToFront_Executed);
-            cbSelectionCommand = AddCommandBinding(cbSelection_CanExecute, cbSelectionCommand_Executed);
-            cbSolidFill = AddCommandBinding(cbFill_CanExecute, cbSolidFill_Executed);
-            cbGradientFill = AddCommandBinding(cbFill_CanExecute, cbGradientFill_Executed);
-            cbImageFill = AddCommandBinding(cbFill_CanExecute, cbImageFill_Executed);
-            cbClearFill = AddCommandBinding(cbFill_CanExecute, cbClearFill_Executed);
-            AddCommandBinding(cbBorderColor_CanExecute, cbSolidBorder_Executed);
-            cbGradientBorder = AddCommandBinding(cbBorderColor_CanExecute, cbGradientBorder_Executed);
-            cbImageBorder = AddCommandBinding(cbBorderColor_CanExecute, cbImageBorder_Executed);
-            cbClearBorder = AddCommandBinding(cbBorderColor_CanExecute, cbClearBorder_Executed);
-            cbAdvancedBorderThickness = AddCommandBinding(cbAdvancedBorderThickness_CanExecute, rbAdvancedThickness_Click);
-            cbAdvancedBorderRadius = AddCommandBinding(cbAdvancedBorderRadius_CanExecute, rbAdvancedRadius_Click);
-            cbGroup = AddCommandBinding(cbGroup_CanExecute, cbGroup_Executed);
-            cbUnGroup = AddCommandBinding(cbUnGroup_CanExecute, cbUnGroup_Executed);
-            cbDropShadowColor = AddCommandBinding(cbDropShadowColor_CanExecute, cbDropShadowColor_Executed);
-            cbDropShadowClear = AddCommandBinding(cbDropShadowColor_CanExecute, cbDropShadowClear_Executed);
-            cbSolidFontFill = AddCommandBinding(cbFontFill_CanExecute, cbSolidFontFill_Executed);
-            cbGradientFontFill = AddCommandBinding(cbFontFill_CanExecute, cbGradientFontFill_Executed);
-            cbImageFontFill = AddCommandBinding(cbFontFill_CanExecute, cbImageFontFill_Executed);
-            cbClearFontFill = AddCommandBinding(cbFontFill_CanExecute, cbClearFontFill_Executed);
-            cbCalculationResult = AddCommandBinding(cbCalculation_CanExecute, cbCalculationResult_Executed);
-            cbCalculationCalculation = AddCommandBinding(cbCalculation_CanExecute, cbCalculation_Executed);
-            cbCalculationCalculationWithVariables = AddCommandBinding(cbCalculation_CanExecute, cbCalculationWithVariables_Executed);
-            cbSolidFontBorder = AddCommandBinding(cbFontStrokeColor_CanExecute, cbSolidFontBorder_Executed);
-            cbGradientFontBorder = AddCommandBinding(cbFontStrokeColor_CanExecute, cbGradientFontBorder_Executed);
-            cbImageFontBorder = AddCommandBinding(cbFontStrokeColor_CanExecute, cbImageFontBorder_Executed);
-            cbClearFontBorder = AddCommandBinding(cbFontStrokeColor_CanExecute, cbClearFontBorder_Executed);
+            cbBringToFront = AddCommandBinding(BringToFrontCommand, cbSendToBack_CanExecute, cbBringToFront_Executed);
+            cbSelectionCommand = AddCommandBinding(SelectionCommand, cbSelection_CanExecute, cbSelectionCommand_Executed);
+            cbSolidFill = AddCommandBinding(SolidFillCommand, cbFill_CanExecute, cbSolidFill_Executed);
+            cbGradientFill = AddCommandBinding(GradientFillCommand, cbFill_CanExecute, cbGradientFill_Executed);
+            cbImageFill = AddCommandBinding(ImageFillCommand, cbFill_CanExecute, cbImageFill_Executed);
+            cbClearFill = AddCommandBinding(ClearFillCommand, cbFill_CanExecute, cbClearFill_Executed);
+            AddCommandBinding(SolidBorderCommand, cbBorderColor_CanExecute, cbSolidBorder_Executed);
+            cbGradientBorder = AddCommandBinding(GradientBorderCommand, cbBorderColor_CanExecute, cbGradientBorder_Executed);
+            cbImageBorder = AddCommandBinding(ImageBorderCommand, cbBorderColor_CanExecute, cbImageBorder_Executed);
+            cbClearBorder = AddCommandBinding(ClearBorderCommand, cbBorderColor_CanExecute, cbClearBorder_Executed);
+            cbAdvancedBorderThickness = AddCommandBinding(AdvancedBorderThicknessCommand, cbAdvancedBorderThickness_CanExecute, rbAdvancedThickness_Click);
+            cbAdvancedBorderRadius = AddCommandBinding(AdvancedBorderRadiusCommand, cbAdvancedBorderRadius_CanExecute, rbAdvancedRadius_Click);
+            cbGroup = AddCommandBinding(GroupCommand, cbGroup_CanExecute, cbGroup_Executed);
+            cbUnGroup = AddCommandBinding(UnGroupCommand, cbUnGroup_CanExecute, cbUnGroup_Executed);
+            cbDropShadowColor = AddCommandBinding(DropShadowColorCommand, cbDropShadowColor_CanExecute, cbDropShadowColor_Executed);
+            cbDropShadowClear = AddCommandBinding(DropShadowClearCommand, cbDropShadowColor_CanExecute, cbDropShadowClear_Executed);
+            cbSolidFontFill = AddCommandBinding(SolidFontFillCommand, cbFontFill_CanExecute, cbSolidFontFill_Executed);
+            cbGradientFontFill = AddCommandBinding(GradientFontFillCommand, cbFontFill_CanExecute, cbGradientFontFill_Executed);
+            cbImageFontFill = AddCommandBinding(ImageFontFillCommand, cbFontFill_CanExecute, cbImageFontFill_Executed);
+            cbClearFontFill = AddCommandBinding(ClearFontFillCommand, cbFontFill_CanExecute, cbClearFontFill_Executed);
+            cbCalculationResult = AddCommandBinding(CalculationResultCommand, cbCalculation_CanExecute, cbCalculationResult_Executed);
+            cbCalculationCalculation = AddCommandBinding(CalculationCommand, cbCalculation_CanExecute, cbCalculation_Executed);
+            cbCalculationCalculationWithVariables = AddCommandBinding(CalculationWithVariablesCommand, cbCalculation_CanExecute, cbCalculationWithVariables_Executed);
+            cbSolidFontBorder = AddCommandBinding(SolidFontBorderCommand, cbFontStrokeColor_CanExecute, cbSolidFontBorder_Executed);
+            cbGradientFontBorder = AddCommandBinding(GradientFontBorderCommand, cbFontStrokeColor_CanExecute, cbGradientFontBorder_Executed);
+            cbImageFontBorder = AddCommandBinding(ImageFontBorderCommand, cbFontStrokeColor_CanExecute, cbImageFontBorder_Executed);
+            cbClearFontBorder = AddCommandBinding(ClearFontBorderCommand, cbFontStrokeColor_CanExecute, cbClearFontBorder_Executed);
             // Text, text alignment, text wrapping and caps lock get no Executed handler. These
             // bindings only supply enabled state. The actual changes come from the Click and key
             // handlers wired on the ribbon controls in CreateRibbon.
-            cbText = AddCommandBinding(cbText_CanExecute, null);
-            cbFontWeight = AddCommandBinding(cbFontWeight_CanExecute, cbFontWeight_Executed);
-            cbFontStyle = AddCommandBinding(cbFontStyle_CanExecute, cbFontStyle_Executed);
-            cbTextAlignment = AddCommandBinding(cbTextAlignment_CanExecute, null);
-            cbTextWrapping = AddCommandBinding(cbTextWrapping_CanExecute, null);
-            cbCapsLock = AddCommandBinding(cbCapsLock_CanExecute, null);
-            cbImageSource = AddCommandBinding(cbImageSource_CanExecute, cbImageSource_Executed);
-            cbImageURL = AddCommandBinding(cbImageSource_CanExecute, cbImageURL_Executed);
-            cbImageStretch = AddCommandBinding(cbImageStretch_CanExecute, cbImageStretch_Executed);
-            cbVideoSource = AddCommandBinding(cbVideoSource_CanExecute, cbVideoSource_Executed);
-            cbVideoURL = AddCommandBinding(cbVideoSource_CanExecute, cbVideoURL_Executed);
-            cbDateTimeFormat = AddCommandBinding(cbDateTimeFormat_CanExecute, cbDateTimeFormat_Executed);
-            cbTemplateViewerSource = AddCommandBinding(cbTemplateViewerSource_CanExecute, tbTemplateViewerSource_Click);
-            cbTemplateViewerRefresh = AddCommandBinding(cbTemplateViewerSource_CanExecute, tbRefreshTemplate_Click);
-            cbBrowserURL = AddCommandBinding(cbBrowserURL_CanExecute, rbWebBrowserURL_Click);
-            cbSaveCustomControl = AddCommandBinding(cbSaveCustomControl_CanExecute, cbSaveCustomControl_Executed);
-            cbMacroEditor = AddCommandBinding(cbMacros_CanExecute, cbMacroEditor_Executed);
-            cbDeleteMacros = AddCommandBinding(cbMacros_CanExecute, cbDeleteMacros_Executed);
+            cbText = AddCommandBinding(TextCommand, cbText_CanExecute, null);
+            cbFontWeight = AddCommandBinding(FontWeightCommand, cbFontWeight_CanExecute, cbFontWeight_Executed);
+            cbFontStyle = AddCommandBinding(FontStyleCommand, cbFontStyle_CanExecute, cbFontStyle_Executed);
+            cbTextAlignment = AddCommandBinding(TextAlignmentCommand, cbTextAlignment_CanExecute, null);
+            cbTextWrapping = AddCommandBinding(TextWrappingCommand, cbTextWrapping_CanExecute, null);
+            cbCapsLock = AddCommandBinding(CapsLockCommand, cbCapsLock_CanExecute, null);
+            cbImageSource = AddCommandBinding(ImageSourceCommand, cbImageSource_CanExecute, cbImageSource_Executed);
+            cbImageURL = AddCommandBinding(ImageURLCommand, cbImageSource_CanExecute, cbImageURL_Executed);
+            cbImageStretch = AddCommandBinding(ImageStretchCommand, cbImageStretch_CanExecute, cbImageStretch_Executed);
+            cbVideoSource = AddCommandBinding(VideoSourceCommand, cbVideoSource_CanExecute, cbVideoSource_Executed);
+            cbVideoURL = AddCommandBinding(VideoURLCommand, cbVideoSource_CanExecute, cbVideoURL_Executed);
+            cbDateTimeFormat = AddCommandBinding(DateTimeFormatCommand, cbDateTimeFormat_CanExecute, cbDateTimeFormat_Executed);
+            cbTemplateViewerSource = AddCommandBinding(TemplateViewerSourceCommand, cbTemplateViewerSource_CanExecute, tbTemplateViewerSource_Click);
+            cbTemplateViewerRefresh = AddCommandBinding(TemplateViewerRefreshCommand, cbTemplateViewerSource_CanExecute, tbRefreshTemplate_Click);
+            cbBrowserURL = AddCommandBinding(BrowserURLCommand, cbBrowserURL_CanExecute, rbWebBrowserURL_Click);
+            cbSaveCustomControl = AddCommandBinding(SaveCustomControlCommand, cbSaveCustomControl_CanExecute, cbSaveCustomControl_Executed);
+            cbMacroEditor = AddCommandBinding(MacroEditorCommand, cbMacros_CanExecute, cbMacroEditor_Executed);
+            cbDeleteMacros = AddCommandBinding(DeleteMacrosCommand, cbMacros_CanExecute, cbDeleteMacros_Executed);
             // Every data grid command shares cbHasDataGrid_CanExecute, so the whole data grid
             // group switches on and off together.
-            cbDataGridSolidFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridSolidFill_Executed);
-            cbDataGridGradientFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridGradientFill_Executed);
-            cbDataGridImageFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridImageFill_Executed);
-            cbDataGridClearFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridClearFill_Executed);
-            cbDataGridSolidFontFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridSolidFontFill_Executed);
-            cbDataGridGradientFontFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridGradientFontFill_Executed);
-            cbDataGridImageFontFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridImageFontFill_Executed);
-            cbDataGridClearFontFill = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridClearFontFill_Executed);
-            cbDataGridFontWeight = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridFontWeight_Executed);
-            cbDataGridFontStyle = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridFontStyle_Executed);
-            cbDataGridConfigureColumns = AddCommandBinding(cbHasDataGrid_CanExecute, cbDataGridConfigureColumns_Executed);
-            cbDataControlProperties = AddCommandBinding(cbHasDataControl_CanExecute, cbDataControlProperties_Executed);
+            cbDataGridSolidFill = AddCommandBinding(DataGridSolidFillCommand, cbHasDataGrid_CanExecute, cbDataGridSolidFill_Executed);
+            cbDataGridGradientFill = AddCommandBinding(DataGridGradientFillCommand, cbHasDataGrid_CanExecute, cbDataGridGradientFill_Executed);
+            cbDataGridImageFill = AddCommandBinding(DataGridImageFillCommand, cbHasDataGrid_CanExecute, cbDataGridImageFill_Executed);
+            cbDataGridClearFill = AddCommandBinding(DataGridClearFillCommand, cbHasDataGrid_CanExecute, cbDataGridClearFill_Executed);
+            cbDataGridSolidFontFill = AddCommandBinding(DataGridSolidFontFillCommand, cbHasDataGrid_CanExecute, cbDataGridSolidFontFill_Executed);
+            cbDataGridGradientFontFill = AddCommandBinding(DataGridGradientFontFillCommand, cbHasDataGrid_CanExecute, cbDataGridGradientFontFill_Executed);
+            cbDataGridImageFontFill = AddCommandBinding(DataGridImageFontFillCommand, cbHasDataGrid_CanExecute, cbDataGridImageFontFill_Executed);
+            cbDataGridClearFontFill = AddCommandBinding(DataGridClearFontFillCommand, cbHasDataGrid_CanExecute, cbDataGridClearFontFill_Executed);
+            cbDataGridFontWeight = AddCommandBinding(DataGridFontWeightCommand, cbHasDataGrid_CanExecute, cbDataGridFontWeight_Executed);
+            cbDataGridFontStyle = AddCommandBinding(DataGridFontStyleCommand, cbHasDataGrid_CanExecute, cbDataGridFontStyle_Executed);
+            cbDataGridConfigureColumns = AddCommandBinding(DataGridConfigureColumns, cbHasDataGrid_CanExecute, cbDataGridConfigureColumns_Executed);
+            cbDataControlProperties = AddCommandBinding(DataControlPropertiesCommand, cbHasDataControl_CanExecute, cbDataControlProperties_Executed);
         }
 
         /// <summary>
@@ -438,7 +500,10 @@ namespace DorbeNex
             mTemplateProperties = new RibbonApplicationMenuItem();
             mClose = new RibbonApplicationMenuItem();
             mAbout = new RibbonApplicationMenuItem();
-            AddItems(AppMenu, mNew, mOpen, mSave, mSaveAs, applicationMenuItem, mTemplateProperties, mClose, mAbout);
+            applicationMenuItem.Header = "Print";
+            AddItems(AppMenu, Join(mNew, NewTemplateCommand, "New"), Join(mOpen, OpenTemplateCommand, "Open"), Join(mSave, SaveTemplateCommand, "Save"),
+                Join(mSaveAs, SaveTemplateAsCommand, "Save As"), applicationMenuItem, Join(mTemplateProperties, ActiveTemplatePropertiesCommand, "Template Properties"),
+                Join(mClose, CloseActiveTemplateCommand, "Close"), Join(mAbout, AboutCommand, "About"));
 
             // The recent items list is the StackPanel inside this grid, shown in the application
             // menu's auxiliary pane. Entries are expected to be added to spRecentItems, not to the
@@ -451,8 +516,10 @@ namespace DorbeNex
             // The footer buttons are locals, reachable only through their Click handlers. They are
             // right-aligned in a horizontal row, with properties before exit.
             RibbonButton propertiesButton = new RibbonButton();
+            propertiesButton.Label = "Properties";
             propertiesButton.Click += mProperties_Click;
             RibbonButton exitButton = new RibbonButton();
+            exitButton.Label = "Exit";
             exitButton.Click += mExit_Click;
             StackPanel footer = new StackPanel();
             footer.Orientation = Orientation.Horizontal;
@@ -523,6 +590,8 @@ namespace DorbeNex
             tbTextWrap.Click += tbTextWrap_Click;
             tbCapsLock = new RibbonToggleButton();
             tbCapsLock.Click += tbCapsLock_Click;
+            foreach (RibbonRadioButton button in new[] { rbLeft, rbCenter, rbRight }) button.GroupName = "TextAlignment";
+            foreach (RibbonRadioButton button in new[] { rbTop, rbMiddle, rbBottom }) button.GroupName = "TextVAlignment";
             // Alignment radio buttons are listed left/center/right and then top/middle/bottom.
             // Each has its own Click handler, because cbTextAlignment has no Executed handler.
             RibbonGroup fontGroup = AddItems(new RibbonGroup(), bFontFill, cmbFontFamily, FontSizeSpinner, FontStrokeThicknessSpinner, bFontStroke,
@@ -530,6 +599,7 @@ namespace DorbeNex
 
             // Group order sets the layout of the edit tab: clipboard, then border, then font.
             RibbonTab editTab = AddItems(new RibbonTab(), clipboardGroup, RibbonGroupBorder, fontGroup);
+            editTab.Header = "Edit";
 
             // Template
             bPreviewTemplate = new RibbonButton();
@@ -563,13 +633,15 @@ namespace DorbeNex
             RibbonGroup templateMacrosGroup = AddItems(new RibbonGroup(), tbEditTemplateMacros, tbDeleteTemplateMacros);
 
             RibbonTab templateTab = AddItems(new RibbonTab(), previewGroup, rgTemplateBackground, View, templateMacrosGroup);
+            templateTab.Header = "Template";
 
             // Controls
             rbGroup = new RibbonButton();
             rbUnGroup = new RibbonButton();
             tbDragHandle = new RibbonToggleButton();
             tbHitTest = new RibbonToggleButton();
-            RibbonGroup arrangeGroup = AddItems(new RibbonGroup(), rbGroup, rbUnGroup, tbDragHandle, tbHitTest);
+            RibbonGroup arrangeGroup = AddItems(new RibbonGroup(), rbGroup, rbUnGroup, tbDragHandle, tbHitTest,
+                Join(new RibbonButton(), FreezeCommand, "Freeze"), Join(new RibbonButton(), ThawCommand, "Thaw"));
 
             bMacroEditor = new RibbonButton();
             rbDeleteMacros = new RibbonButton();
@@ -602,9 +674,20 @@ namespace DorbeNex
             bAlignRights = new RibbonMenuItem();
             // The split button's face is align centers. Lefts and rights are in its drop-down.
             bAlignCenters = AddItems(new RibbonSplitButton(), bAlignLefts, bAlignRights);
-            RibbonGroup layoutGroup = AddItems(new RibbonGroup(), rbDelete, ZIndexSpinner, OpacitySpinner, RotateSpinner, bAlignCenters);
+            AddItems(bAlignCenters, Join(new RibbonMenuItem(), AlignHorizontalCommand, "Align Tops", "Tops"), Join(new RibbonMenuItem(), AlignHorizontalCommand, "Align Middles", "Middles"),
+                Join(new RibbonMenuItem(), AlignHorizontalCommand, "Align Bottoms", "Bottoms"));
+            RibbonMenuButton sameSizeButton = AddItems(new RibbonMenuButton(), Join(new RibbonMenuItem(), SameSizeCommand, "Same Width", "Width"),
+                Join(new RibbonMenuItem(), SameSizeCommand, "Same Height", "Height"), Join(new RibbonMenuItem(), SameSizeCommand, "Same Size", "Both"));
+            sameSizeButton.Label = "Same Size";
+            RibbonMenuButton selectButton = AddItems(new RibbonMenuButton(), Join(new RibbonMenuItem(), SelectionCommand, "All", "ALL"),
+                Join(new RibbonMenuItem(), SelectionCommand, "None", "NONE"), Join(new RibbonMenuItem(), SelectionCommand, "Inverse", "INVERSE"),
+                Join(new RibbonMenuItem(), SelectionCommand, "By Name", "NAME"), Join(new RibbonMenuItem(), SelectionCommand, "By Type", "TYPE"));
+            selectButton.Label = "Select";
+            RibbonGroup layoutGroup = AddItems(new RibbonGroup(), rbDelete, ZIndexSpinner, OpacitySpinner, RotateSpinner, bAlignCenters, sameSizeButton, selectButton,
+                Join(new RibbonButton(), SendToBackCommand, "Send to Back"), Join(new RibbonButton(), BringToFrontCommand, "Bring to Front"));
 
             RibbonTab controlTab = AddItems(new RibbonTab(), arrangeGroup, macrosGroup, dropShadowGroup, sourceGroup, layoutGroup);
+            controlTab.Header = "Controls";
 
             // Data
             RibbonButton newDataSourceButton = new RibbonButton();
@@ -621,7 +704,10 @@ namespace DorbeNex
             rbEditProgram.Click += rbEditProgram_Click;
             rbTimers = new RibbonButton();
             rbTimers.Click += rbTimers_Click;
-            RibbonGroup programGroup = AddItems(new RibbonGroup(), rbNewProgram, rbEditProgram, rbTimers);
+            RibbonButton globalVariablesButton = new RibbonButton();
+            globalVariablesButton.Label = "Global Variables";
+            globalVariablesButton.Click += rbGlobalVars_Click;
+            RibbonGroup programGroup = AddItems(new RibbonGroup(), rbNewProgram, rbEditProgram, rbTimers, globalVariablesButton);
 
             cmbDataSources = new ComboBox();
             cmbDataSources.SelectionChanged += cmbDataSources_SelectionChanged;
@@ -652,14 +738,126 @@ namespace DorbeNex
             tbDataGridBold = new RibbonToggleButton();
             tbDataGridItalic = new RibbonToggleButton();
             qtpsDataGridPadding = new QTPSpinner();
+            RibbonSplitButton dataGridFillButton = Join(AddItems(new RibbonSplitButton(), Join(new RibbonMenuItem(), DataGridGradientFillCommand, "Gradient Fill"),
+                Join(new RibbonMenuItem(), DataGridImageFillCommand, "Image Fill"), Join(new RibbonMenuItem(), DataGridClearFillCommand, "Clear Fill")), DataGridSolidFillCommand, "Grid Fill");
+            RibbonSplitButton dataGridFontFillButton = Join(AddItems(new RibbonSplitButton(), Join(new RibbonMenuItem(), DataGridGradientFontFillCommand, "Gradient Font Fill"),
+                Join(new RibbonMenuItem(), DataGridImageFontFillCommand, "Image Font Fill"), Join(new RibbonMenuItem(), DataGridClearFontFillCommand, "Clear Font Fill")), DataGridSolidFontFillCommand, "Grid Font Fill");
             RibbonGroup dataGridGroup = AddItems(new RibbonGroup(), cmbDataGridSelectionMode, cmbDataGridGridLines, cmbDataGridConfigureColumns,
-                cmbDataGridFontFamily, qtpsDataGridFontSizeSpinner, tbDataGridBold, tbDataGridItalic, qtpsDataGridPadding);
+                cmbDataGridFontFamily, qtpsDataGridFontSizeSpinner, tbDataGridBold, tbDataGridItalic, qtpsDataGridPadding, dataGridFillButton, dataGridFontFillButton,
+                Join(new RibbonButton(), DataControlPropertiesCommand, "Data List/View Properties"));
 
             RibbonTab dataTab = AddItems(new RibbonTab(), dataSourceGroup, programGroup, dataBindingGroup, dataGridGroup);
+            dataTab.Header = "Data";
 
             // Tab order on the ribbon is edit, template, controls, data.
             AddItems(ribbon, editTab, templateTab, controlTab, dataTab);
+            JoinRibbon();
             return ribbon;
+        }
+
+        /// <summary>
+        /// Gives the ribbon's controls their commands, labels, spinner handlers and combo items.
+        /// </summary>
+        private void JoinRibbon()
+        {
+            Join(rbCopy, CopyCommand, "Copy");
+            Join(rbPaste, PasteCommand, "Paste");
+            Join(rbPasteSpecial, PasteSpecialCommand, "Paste Special");
+            Join(rbPasteSpecialMacros, PasteSpecialMacrosCommand, "Paste Macros");
+            Join(rbUndo, MyUndoCommand, "Undo");
+            Join(rbRedo, MyRedoCommand, "Redo");
+            Join(bSolidFill, SolidFillCommand, "Fill");
+            Join(bGradientFill, GradientFillCommand, "Gradient Fill");
+            Join(bImageFill, ImageFillCommand, "Image Fill");
+            Join(bClearFill, ClearFillCommand, "Clear Fill");
+            Join(bSolidBorderColor, SolidBorderCommand, "Border");
+            Join(bGradientBorderColor, GradientBorderCommand, "Gradient Border");
+            Join(bImageBorderColor, ImageBorderCommand, "Image Border");
+            Join(bClearBorderColor, ClearBorderCommand, "Clear Border");
+            Join(rbAdvancedBorderThickness, AdvancedBorderThicknessCommand, "Thickness...");
+            Join(rbAdvancedBorderRadius, AdvancedBorderRadiusCommand, "Radius...");
+            Join(bFontFill, SolidFontFillCommand, "Font Fill");
+            Join(bFontGradientFill, GradientFontFillCommand, "Gradient Font Fill");
+            Join(bFontImageFill, ImageFontFillCommand, "Image Font Fill");
+            Join(bFontClearFill, ClearFontFillCommand, "Clear Font Fill");
+            Join(bFontStroke, SolidFontBorderCommand, "Font Stroke");
+            Join(bFontGradientStroke, GradientFontBorderCommand, "Gradient Font Stroke");
+            Join(bFontImageStroke, ImageFontBorderCommand, "Image Font Stroke");
+            Join(bFontClearStroke, ClearFontBorderCommand, "Clear Font Stroke");
+            Join(tbBold, FontWeightCommand, "Bold");
+            Join(tbItalic, FontStyleCommand, "Italic");
+            rbLeft.Label = "Left";
+            rbCenter.Label = "Center";
+            rbRight.Label = "Right";
+            rbTop.Label = "Top";
+            rbMiddle.Label = "Middle";
+            rbBottom.Label = "Bottom";
+            tbTextWrap.Label = "Wrap";
+            tbCapsLock.Label = "Caps Lock";
+            Join(bPreviewTemplate, PreviewTemplateCommand, "Preview");
+            Join(bSolidTemplateFill, TemplateSolidBackgroundCommand, "Solid Background");
+            Join(bGradientTemplateFill, TemplateGradientBackgroundCommand, "Gradient Background");
+            Join(bImageTemplateFill, TemplateImageBackgroundCommand, "Image Background");
+            Join(bClearTemplateBackground, TemplateClearBackgroundCommand, "Clear Background");
+            Join(tbRefreshTemplate, RefreshTemplateCommand, "Refresh");
+            bFitActual.Label = "Actual Size";
+            bFitWidth.Label = "Fit Width";
+            bFitHeight.Label = "Fit Height";
+            bFitToPage.Label = "Fit Page";
+            bZoomIn.Label = "Zoom In";
+            bZoomOut.Label = "Zoom Out";
+            Join(tbEditTemplateMacros, EditTemplateMacrosCommand, "Template Macros");
+            Join(tbDeleteTemplateMacros, DeleteTemplateMacrosCommand, "Delete Template Macros");
+            Join(rbGroup, GroupCommand, "Group");
+            Join(rbUnGroup, UnGroupCommand, "Ungroup");
+            Join(tbDragHandle, DragHandleCommand, "Drag Handle");
+            Join(tbHitTest, HitTestCommand, "Hit Test");
+            Join(bMacroEditor, MacroEditorCommand, "Macros");
+            Join(rbDeleteMacros, DeleteMacrosCommand, "Delete Macros");
+            Join(bDropShadowColor, DropShadowColorCommand, "Drop Shadow");
+            Join(bDropShadowClear, DropShadowClearCommand, "Clear Shadow");
+            Join(rbImageSource, ImageSourceCommand, "Image Source");
+            Join(rbImageURL, ImageURLCommand, "Image URL");
+            Join(rbImageStretch, ImageStretchCommand, "Stretch");
+            Join(rbVideoSource, VideoSourceCommand, "Video Source");
+            Join(rbVideoURL, VideoURLCommand, "Video URL");
+            Join(rbDateTimeFormat, DateTimeFormatCommand, "Date/Time Format");
+            Join(tbTemplateViewerSource, TemplateViewerSourceCommand, "Viewer Source");
+            Join(tbRefreshTemplateViewer, TemplateViewerRefreshCommand, "Refresh Viewer");
+            Join(rbWebBrowserURL, BrowserURLCommand, "Browser URL");
+            Join(rbSaveCustomControl, SaveCustomControlCommand, "Save Custom Control");
+            Join(rbDelete, DeleteCommand, "Delete");
+            Join(bAlignCenters, AlignVerticalCommand, "Align Centers", "Centers");
+            Join(bAlignLefts, AlignVerticalCommand, "Align Lefts", "Lefts");
+            Join(bAlignRights, AlignVerticalCommand, "Align Rights", "Rights");
+            Join(bCalculationType, CalculationResultCommand, "Calculation");
+            Join(bCalculationCalculation, CalculationCommand, "Calculation");
+            Join(bCalculationVariables, CalculationWithVariablesCommand, "With Variables");
+            Join(cmbDataGridConfigureColumns, DataGridConfigureColumns, "Columns");
+            Join(tbDataGridBold, DataGridFontWeightCommand, "Bold");
+            Join(tbDataGridItalic, DataGridFontStyleCommand, "Italic");
+            rbNewProgram.Label = "New Program";
+            rbEditProgram.Label = "Edit Program";
+            rbTimers.Label = "Timers";
+
+            SetSpinner(ThicknessSpinner, ThicknessSpinner_SpinnerValueChanged, "Thickness", 0, 100, 1, 0);
+            SetSpinner(RadiusSpinner, RadiusSpinner_SpinnerValueChanged, "Radius", 0, 500, 1, 0);
+            SetSpinner(FontSizeSpinner, FontSizeSpinner_SpinnerValueChanged, "Font Size", 1, 500, 1, 0);
+            SetSpinner(ZIndexSpinner, ZIndex_SpinnerValueChanged, "Z-Index", 0, 100000, 1, 0);
+            SetSpinner(FontStrokeThicknessSpinner, FontStrokeThicknessSpinner_SpinnerValueChanged, "Stroke", 0, 50, 0.5m, 1);
+            SetSpinner(DropShadowDepthSpinner, DropShadowDepthSpinner_SpinnerValueChanged, "Depth", 0, 100, 1, 0);
+            SetSpinner(DropShadowBlurSpinner, DropShadowBlurSpinner_SpinnerValueChanged, "Blur", 0, 100, 1, 0);
+            SetSpinner(OpacitySpinner, OpacitySpinner_SpinnerValueChanged, "Opacity", 0, 1, 0.05m, 2);
+            SetSpinner(RotateSpinner, RotateSpinner_SpinnerValueChanged, "Rotate", -360, 360, 1, 0);
+            SetSpinner(qtpsDataGridFontSizeSpinner, DataGridFontSize_SpinnerValueChanged, "Font Size", 1, 500, 1, 0);
+            SetSpinner(qtpsDataGridPadding, DataGridPadding_SpinnerValueChanged, "Padding", 0, 100, 1, 0);
+
+            cmbFontFamily.ItemsSource = Fonts.SystemFontFamilies;
+            cmbDataGridFontFamily.ItemsSource = Fonts.SystemFontFamilies;
+            foreach (string mode in new[] { "All", "Header", "All Rows", "Row", "Alternating Row" })
+                cmbDataGridSelectionMode.Items.Add(new ComboBoxItem { Content = mode });
+            foreach (string lines in new[] { "All", "Horizontal", "Vertical", "None" })
+                cmbDataGridGridLines.Items.Add(new ComboBoxItem { Content = lines });
         }
 
         /// <summary>
@@ -672,7 +870,28 @@ namespace DorbeNex
             dockManager = new AvalonDock.DockingManager();
 
             ToolBox = new StackPanel();
+            ToolBox.PreviewMouseLeftButtonDown += ToolBox_PreviewMouseLeftButtonDown;
+            ToolBox.PreviewMouseMove += ToolBox_PreviewMouseMove;
+            // One item per control type that AddNewQTPControlToTemplate builds: type, name, icon.
+            string[,] toolboxTypes = {
+                { "BORDER", "Border", "ToolBox_Border" }, { "TEXT", "Text", "ToolBox_PlainText" }, { "HEADERTEXT", "Header Text", "ToolBox_Text" },
+                { "PLAINTEXT", "Plain Text", "ToolBox_PlainText" }, { "IMAGE", "Image", "Toolbox_Image" }, { "VIDEO", "Video", "Toolbox_Video" },
+                { "DATETIME", "Date / Time", "Toolbox_DateTime" }, { "CUSTOMCONTROL", "Custom Control", "Group32x32" },
+                { "PROGRAMWINDOW", "Program Window", "Toolbox_ProgramWindow" }, { "EXCLUDEWINDOW", "Exclude Window", "Toolbox_ExcludeWindow" },
+                { "TEMPLATEVIEWER", "Template Viewer", "Toolbox_SubTemplate32x32" }, { "WEBBROWSER", "Web Browser", "InternetExplorer32x32" },
+                { "ABROWSER", "Browser", "InternetExplorer32x32" }, { "VLCPLAYER", "VLC Player", "VLCPlayer32x32" },
+                { "DataGrid", "Data Grid", "DataGrid32x32" }, { "DataList", "Data List", "DataList32x32" }, { "DataView", "Data View", "DataView32x32" } };
+            for (int i = 0; i < toolboxTypes.GetLength(0); i++)
+            {
+                ToolboxItem item = new ToolboxItem();
+                item.StackPanelTag = toolboxTypes[i, 0];
+                item.Description = toolboxTypes[i, 1];
+                item.ImageURL = "pack://application:,,,/Icons/" + toolboxTypes[i, 2] + ".png";
+                item.MouseDoubleClick += ToolboxItem_MouseDoubleClick;
+                ToolBox.Children.Add(item);
+            }
             tbProperties = new ToolBoxPropertyItem();
+            tbProperties.CanModCheckChanged += tbProperties_CanModCheckChanged;
             ToolBox.Children.Add(tbProperties);
 
             AvalonDock.DockableContent toolBoxContent = new AvalonDock.DockableContent();

@@ -11,7 +11,7 @@ namespace DorbeNex
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Microsoft.Windows.Controls.Ribbon.RibbonWindow
+    public partial class MainWindow : System.Windows.Controls.Ribbon.RibbonWindow
     {
         // Command surface
         public static RoutedUICommand NewTemplateCommand = new RoutedUICommand("NewTemplate", "NewTemplateCommand", typeof(Window));

@@ -1,10 +1,6 @@
-using DragoniteCore;
-using EditorUserControls;
-using InputSimulatorInternal;
 using Microsoft.Win32;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using QwikTouchProControls;
-using QwikTouchPlayer;
 using DorbeNex.Properties;
 using System;
 using System.Collections.Concurrent;
@@ -26,7 +22,6 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Forms;
@@ -86,6 +81,14 @@ namespace DorbeNex {
         this.HasDataGridControl = null;
         this.HasDataControl = null;
         this.HasUnGroupControl = null;
+        this.HasBorderThicknessControl = null;
+        this.HasBorderRadiusControl = null;
+        this.HasZIndexControl = null;
+        this.HasOpacityControl = null;
+        this.HasAngleControl = null;
+        this.HasDropShadowControl = null;
+        this.HasFontFamilyControl = null;
+        this.HasFontSizeControl = null;
         // The properties panel still receives the workspace when the selection is empty.
         tbProperties.ActiveWorkSpace = this.ActiveWorkSpace;
         return;
@@ -144,7 +147,7 @@ namespace DorbeNex {
       } else {
         tbFormat.Text = "";
       }
-      rbText.SetBinding(System.Windows.Controls.TextBox.TextProperty, CreateBinding(HasFontControl, "Text", null));
+      rbText.SetBinding(System.Windows.Controls.TextBox.TextProperty, CreateBinding(HasTextControl, "Text", null));
       cbText_CanExecute();
       HasFontWeightControl = ActiveWorkSpace.HasFontWeightControl(SelectedControls);
       tbBold.SetBinding(ToggleButton.IsCheckedProperty, CreateBinding(HasFontWeightControl, "FontWeight", new isFontBoldConverter()));
@@ -230,8 +233,8 @@ namespace DorbeNex {
       } else if (HasDataGridControl.SelectionMode.ToUpper() == "ALTERNATING ROW") {
         cmbDataGridFontFamily.SetBinding(Selector.SelectedItemProperty, CreateBinding(HasDataGridControl, "altRowFontFamily", new QTPFontFamilyConverter()));
         qtpsDataGridFontSizeSpinner.BindSpinner(HasDataGridControl, "altRowFontSize");
-        tbDataGridBold.SetBinding(ToggleButton.IsCheckedProperty, CreateBinding(HasDataGridControl, "altRowFontWeight", new isFontBoldConverter()));
-        tbDataGridItalic.SetBinding(ToggleButton.IsCheckedProperty, CreateBinding(HasDataGridControl, "altRowFontStyle", new isFontItalicConverter()));
+        tbDataGridBold.SetBinding(ToggleButton.IsCheckedProperty, CreateBinding(HasDataGridControl, "AltRowFontWeight", new isFontBoldConverter()));
+        tbDataGridItalic.SetBinding(ToggleButton.IsCheckedProperty, CreateBinding(HasDataGridControl, "AltRowFontStyle", new isFontItalicConverter()));
       }
     }
 
@@ -250,6 +253,8 @@ namespace DorbeNex {
 
         System.Windows.MessageBoxResult Res = System.Windows.MessageBox.Show("Save changes to " + TabName(CurrentTab.Title) + " before closing?", "Save Template", MessageBoxButton.YesNoCancel);
         if (Res == MessageBoxResult.Yes) {
+          // Saving works on the active workspace, so the closing tab is activated first.
+          CurrentTab.Activate();
           if (!SaveTemplate()) {
             e.Cancel = true;
             return;
@@ -268,8 +273,8 @@ namespace DorbeNex {
         }
       }
       // Embedded Awesomium web controls are disposed explicitly before the canvas is cleared.
-      if (ActiveWorkSpace.ABrowsers != null) {
-        foreach (Awesomium.Windows.Controls.WebControl aBrowser in ActiveWorkSpace.ABrowsers) {
+      if (CurrentWS.ABrowsers != null) {
+        foreach (Awesomium.Windows.Controls.WebControl aBrowser in CurrentWS.ABrowsers) {
           aBrowser.Dispose();
         }
       }

@@ -10,7 +10,6 @@ using System.IO;
 using Microsoft.Win32;
 using System.Xml.Serialization;
 using ColorPickerControl;
-using Microsoft.Windows.Shell;
 using System.ComponentModel;
 using AvalonDock;
 using Awesomium.Windows.Controls;
@@ -22,7 +21,7 @@ namespace DorbeNex
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Microsoft.Windows.Controls.Ribbon.RibbonWindow
+    public partial class MainWindow : System.Windows.Controls.Ribbon.RibbonWindow
     {
         #region "Events"
 
@@ -69,6 +68,7 @@ namespace DorbeNex
 
                 }
             }
+            isToolBoxItemDragging = false;
         }
 
         private void TabsPane_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
@@ -458,7 +458,7 @@ namespace DorbeNex
                 tempDC = null;
 
                 //let's get rid of the AutoSave Templates that we've artifically opened.
-                string[] tempStringArray = Directory.GetFiles(StartupFolder, "~*.qtt");
+                string[] tempStringArray = Directory.GetFiles(System.IO.Path.GetTempPath(), "~*.qtt");
                 foreach (string tempString in tempStringArray)
                 {
                     if (File.Exists(tempString))
@@ -528,9 +528,9 @@ namespace DorbeNex
                 {
                     // One value is applied to all four sides, and the same value goes to every
                     // nested child.
-                    TargetControl.BorderThickness = new Thickness(TS.Value);
+                    TargetControl.BorderThickness = new Thickness((double)TS.Value);
                     if (TargetControl.QTChildren != null && TargetControl.QTChildren.Count > 0)
-                        UpdateChildrenThickness(TargetControl.QTChildren, new Thickness(TS.Value));
+                        UpdateChildrenThickness(TargetControl.QTChildren, new Thickness((double)TS.Value));
                 }
             }
             // The template is marked dirty and an undo point is taken even when no selected
@@ -571,9 +571,9 @@ namespace DorbeNex
                 if (TargetControl != null)
                 {
                     // All four corners get the same radius.
-                    TargetControl.CornerRadius = new CornerRadius(this.RadiusSpinner.Value, this.RadiusSpinner.Value, this.RadiusSpinner.Value, this.RadiusSpinner.Value);
+                    TargetControl.CornerRadius = new CornerRadius((double)this.RadiusSpinner.Value, (double)this.RadiusSpinner.Value, (double)this.RadiusSpinner.Value, (double)this.RadiusSpinner.Value);
                     if (TargetControl.QTChildren != null && TargetControl.QTChildren.Count > 0)
-                        UpdateChildrenRadius(TargetControl.QTChildren, new CornerRadius(this.RadiusSpinner.Value));
+                        UpdateChildrenRadius(TargetControl.QTChildren, new CornerRadius((double)this.RadiusSpinner.Value));
                 }
             }
             ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
@@ -616,9 +616,9 @@ namespace DorbeNex
                 if (TargetControl != null)
                 {
                     // The new size also goes to every nested child, at any depth.
-                    TargetControl.FontSize = TS.Value;
+                    TargetControl.FontSize = (double)TS.Value;
                     if (TargetControl.QTChildren != null && TargetControl.QTChildren.Count > 0)
-                        UpdateChildrenFontSize(TargetControl.QTChildren, TS.Value);
+                        UpdateChildrenFontSize(TargetControl.QTChildren, (double)TS.Value);
                 }
             }
             ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
@@ -711,9 +711,9 @@ namespace DorbeNex
                 {
                     // The top-level control gets the spinner value as it is, while children get it
                     // cast to int.
-                    TargetControl.Margin = TS.Value;
+                    TargetControl.Margin = (double)TS.Value;
                     if (TargetControl.QTChildren != null && TargetControl.QTChildren.Count > 0)
-                        UpdateChildrenMargin(TargetControl.QTChildren, TS.Value);
+                        UpdateChildrenMargin(TargetControl.QTChildren, (double)TS.Value);
                 }
             }
             ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
@@ -872,7 +872,6 @@ namespace DorbeNex
                     c.ScrollSpeedPerItem = ScrollSpeedPerItem;
                     c.PagedScrolling = PagedScrolling;
                     c.ScrollPauseDelay = ScrollPageDelay;
-                    c.ScrollCount = ScrollItemsPerPage;
                     c.DataListConditions = Conditions;
                     c.DefaultRowFilter = DefaultRowFilter;
                 }
@@ -900,6 +899,10 @@ namespace DorbeNex
                     c.AutoSelectLastRow = PreviewControl.AutoSelectLastRow;
                     //Click Sound
                     c.PlayClickSound = PreviewControl.PlayClickSound;
+                    c.Padding = PreviewControl.Padding;
+                    c.HeaderFontSize = PreviewControl.HeaderFontSize;
+                    c.RowFontSize = PreviewControl.RowFontSize;
+                    c.altRowFontSize = PreviewControl.altRowFontSize;
 
                 }
                 if (c.QTChildren != null && c.QTChildren.Count > 0)

@@ -13,16 +13,13 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
-using QTPDataSource;
-using VelviTecProControls;
+using QwikTouchProControls;
 using ColorPickerControl;
 using DorbeNex.Dialogs;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using Microsoft.Windows;
 using System.Drawing.Printing;
-using InputSimulatorLib;
 using System.Windows.Interop;
-using QTPConfigEdit;
 using AvalonDock;
 
 namespace DorbeNex
@@ -727,7 +724,7 @@ namespace DorbeNex
         /// PropertyChanged makes the bound control write back on every change, without waiting for
         /// focus loss.
         /// </summary>
-        Binding CreateBinding(QTPControl ControlToBind, string BindingPath, IValueConverter Converter)
+        Binding CreateBinding(QTPControl ControlToBind, string BindingPath, IValueConverter Converter = null)
         {
             Binding QTBinding = new Binding
             {
@@ -847,11 +844,10 @@ namespace DorbeNex
         /// </summary>
         void Undo()
         {
+            if (!GetActiveWorkSpace()) return;
             // The file name is read before the template is replaced, so it can be written back
             // onto the restored copy.
             string templatename = ActiveWorkSpace.WorkspaceTemplate.FileName;
-
-            if (!GetActiveWorkSpace()) return;
             if (ActiveWorkSpace.UndoStack != null)
             {
                 if (ActiveWorkSpace.CurrentUndoIndex <= 0)
@@ -901,6 +897,7 @@ namespace DorbeNex
         void Redo()
         {
             if (!GetActiveWorkSpace()) return;
+            string templatename = ActiveWorkSpace.WorkspaceTemplate.FileName;
             if (ActiveWorkSpace.UndoStack != null)
             {
                 if (ActiveWorkSpace.CurrentUndoIndex >= ActiveWorkSpace.UndoStack.Count - 1)
@@ -924,9 +921,7 @@ namespace DorbeNex
                 if (dCurrent != null)
                 {
                     Binding aBinding = new Binding();
-                    // The title carries " *" while the template is dirty. Removing it recovers the
-                    // file name, so "Main *" becomes "Main".
-                    ActiveWorkSpace.WorkspaceTemplate.FileName = dCurrent.Title.Replace(" *", "");
+                    ActiveWorkSpace.WorkspaceTemplate.FileName = templatename;
                     aBinding.Source = ActiveWorkSpace.WorkspaceTemplate;
                     aBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
                     aBinding.ConverterParameter = ActiveWorkSpace.WorkspaceTemplate.FileName;

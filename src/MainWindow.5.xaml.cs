@@ -2,9 +2,8 @@
 
 using ColorPickerControl;
 using Microsoft.Win32;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using QwikTouchProControls;
-using DorbeNex.Converters;
 using DorbeNex.Dialogs;
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ using System.Windows.Media.Effects;
 using System.Collections.Generic;
 using Microsoft.Win32;
 using System.Drawing;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.Windows.Resources;
 using WindowsInput;
 using System.Net.Sockets;

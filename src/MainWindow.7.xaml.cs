@@ -9,7 +9,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using DorbeNex.Dialogs;
 using DorbeNex.Properties;
 using QwikTouchProControls;
@@ -104,7 +104,7 @@ namespace DorbeNex
 				Control.DateTimeOffsetType = OffsetType;
 				Control.DatetimeType = DateTimeTextType;
 				Control.Text = DateTime.Now.ToString();
-				SampleDateTimeFormat = "mm/dd/yy";
+				SampleDateTimeFormat = "MM/dd/yy";
 				// A control with no children keeps the current time written in the sample pattern.
 				Control.Text = DateTime.Now.ToString(SampleDateTimeFormat);
 				if (Control.QTChildren != null && Control.QTChildren.Count > 0)
@@ -589,10 +589,7 @@ namespace DorbeNex
 			}
 			QTPTemplate qtpT = ActiveWorkSpace.WorkspaceTemplate;
 			dlgNewTemplate dlg = new dlgNewTemplate(true);
-			// The dialog is filled from the template only when Default_Monitor is above zero.
-			// Otherwise it opens with its own defaults, and pressing OK still writes those
-			// defaults back over every field.
-			if (qtpT.Default_Monitor > 0)
+			// The dialog is filled from the template, so OK writes back only what the user changed.
 			{
 				dlg.Title = "Template Properties";
 				dlg.Columns = qtpT.Columns;
@@ -633,6 +630,7 @@ namespace DorbeNex
 			qtpT.Default_LockWidth = dlg.Default_LockWidth;
 			qtpT.Default_HAlign = dlg.Default_HAlign;
 			qtpT.Default_VAlign = dlg.Default_VAlign;
+			qtpT.Default_ReuseMode = dlg.Default_ReuseMode;
 
 			ActiveWorkSpace.CreateUndoPoint();
 

@@ -11,10 +11,9 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using Microsoft.Win32;
 using Microsoft.Windows;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.Windows.Interop;
 using AvalonDock;
-using Microsoft.Windows.Controls;
 using System.ComponentModel;
 using System.Windows.Resources;
 using System.Xml.Serialization;
@@ -24,9 +23,6 @@ using System.Xml.Xsl;
 using System.Printing;
 
 using System.IO.Packaging;
-using Awesomium;
-using Awesomium.Core;
-using Microsoft.Windows.Shell;
 
 using Brushes = System.Windows.Media.Brushes;
 using Panel = System.Windows.Controls.Panel;
@@ -173,7 +169,7 @@ namespace DorbeNex
             foreach (FrameworkElement selectedElement in ActiveWorkSpace.SelectedElements)
             {
                 QTPC = ActiveWorkSpace.WorkspaceTemplate.QTPControls.Find(qtpc => qtpc.Id.ToString() == selectedElement.Tag.ToString());
-                MyClipBoard.QTPControls.Add(QTPC);
+                if (QTPC != null) MyClipBoard.QTPControls.Add(QTPC);
             }
         }
 
@@ -190,6 +186,7 @@ namespace DorbeNex
 
             double canvasXOffset = 0;
             double canvasYOffset = 0;
+            bool firstItem = true;
             foreach (QTPControl MyItem in MyNewControls.QTPControls)
             {
 
@@ -204,8 +201,9 @@ namespace DorbeNex
                     }
                     else
                     {
-                        if (LastPasteCount == 1)
+                        if (firstItem)
                         {
+                            firstItem = false;
                             canvasXOffset = System.Windows.Input.Mouse.GetPosition(ActiveWorkSpace.MainCanvas).X - MyItem.Left;
                             canvasYOffset = System.Windows.Input.Mouse.GetPosition(ActiveWorkSpace.MainCanvas).Y - MyItem.Top;
                             MyItem.Left = System.Windows.Input.Mouse.GetPosition(ActiveWorkSpace.MainCanvas).X;
@@ -435,9 +433,9 @@ namespace DorbeNex
                     {
                         if (ConvertProgramFolder(gds.FileName).ToUpper() == ListDialog._DataSourceFile.ToUpper())
                         {
-                            if (ListDialog.tbFolderName.Text == "") { ShowMessage("Error Updating DataSource"); return; }
-                            gds.Parameter1 = ListDialog.tbFolderName.Text;
+                            if (!CopyDataSourceSettings(ListDialog._DataSourceFile, gds)) { ShowMessage("Error Updating DataSource"); return; }
                             TemplateGenericDataSource = gds;
+                            ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
                         }
                     }
                 }
@@ -456,12 +454,35 @@ namespace DorbeNex
                                 if (Settings.Default.ProgramsFolder.ToUpper() == Path.GetDirectoryName(gds.FileName).ToUpper()) { gds.FileName = "\\Programs\\" + Path.GetFileName(gds.FileName); }
                                 gds.MacroDefs = new List<QTPMacroDef>();
                                 ActiveWorkSpace.WorkspaceTemplate.GenericDataSources.Add(gds);
+                                ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
                             }
                         }
                     }
                 }
             }
             e.Handled = true;
+        }
+
+        /// <summary>
+        /// Copies what the data-source dialog saved in the file onto the template's copy of that
+        /// data source, which keeps its own file name and macros.
+        /// </summary>
+        private bool CopyDataSourceSettings(string savedFile, GenericDataSource gds)
+        {
+            GenericDataSource saved = ActiveWorkSpace.OpenDataSource(savedFile);
+            if (saved == null) return false;
+            gds.Type = saved.Type;
+            gds.Parameter1 = saved.Parameter1;
+            gds.Parameter2 = saved.Parameter2;
+            gds.Parameter3 = saved.Parameter3;
+            gds.Parameter4 = saved.Parameter4;
+            gds.Parameter5 = saved.Parameter5;
+            gds.Parameter6 = saved.Parameter6;
+            gds.AdditionalParameters = saved.AdditionalParameters;
+            gds.HasColumnHeaders = saved.HasColumnHeaders;
+            gds.CSVColumnHeader = saved.CSVColumnHeader;
+            gds.CSVColumnType = saved.CSVColumnType;
+            return true;
         }
 
         private void EditDataSource_Click(object sender, RoutedEventArgs e)
@@ -479,7 +500,7 @@ namespace DorbeNex
                 string file = openFileDialog.FileName;
                 var ListDialog = new dlgDataSource(file);
                 ListDialog.Owner = this;
-                ListDialog.ShowDialog();
+                if (ListDialog.ShowDialog() != true) return;
 
                    GenericDataSource TemplateGenericDataSource=null;
                    if (ActiveWorkSpace != null && ActiveWorkSpace.WorkspaceTemplate != null && ActiveWorkSpace.WorkspaceTemplate.GenericDataSources != null && ActiveWorkSpace.WorkspaceTemplate.GenericDataSources.Count>0)
@@ -488,9 +509,9 @@ namespace DorbeNex
                        {
                            if (ConvertProgramFolder(gds.FileName).ToUpper()==file.ToUpper())
                            {
-                               if (ListDialog.tbFolderName.Text == "") { return; }
-                               gds.Parameter1 = ListDialog.tbFolderName.Text;
+                               if (!CopyDataSourceSettings(file, gds)) { return; }
                                TemplateGenericDataSource = gds;
+                            ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
                            }
                        }
                    }
@@ -506,6 +527,7 @@ namespace DorbeNex
                             if (Settings.Default.ProgramsFolder.ToUpper() == Path.GetDirectoryName(gds.FileName).ToUpper()) { gds.FileName = "\\Programs\\" + Path.GetFileName(gds.FileName); }
                             gds.MacroDefs = new List<QTPMacroDef>();
                             ActiveWorkSpace.WorkspaceTemplate.GenericDataSources.Add(gds);
+                                ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
                         }
                    }
                    }

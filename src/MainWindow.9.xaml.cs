@@ -7,29 +7,23 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Xml.Serialization;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using Microsoft.Win32;
 using AvalonDock;
 using Awesomium.Windows.Controls;
-using Awesomium.Core;
-using ColorPicker;
 using System.Printing;
 
 // QwikTouchPro Routines
 
 using QwikTouchProControls;
-using DorbeNex.ControlHandling;
-using DorbeNex.Helpers;
-using DorbeNex.QTPAttributes;
 using DorbeNex.Dialogs;
-using DorbeNex.CustomControls;
 
 namespace DorbeNex
 {
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Microsoft.Windows.Controls.Ribbon.RibbonWindow
+    public partial class MainWindow : System.Windows.Controls.Ribbon.RibbonWindow
     {
 
         #region "============== WORKING WITH DATA SOURCES ============="
@@ -614,7 +608,7 @@ namespace DorbeNex
 
                         dlgSelectByName thisDialog = new dlgSelectByName(
                             ActiveWorkSpace.WorkspaceTemplate.QTPControls,
-                            ActiveWorkSpace.GetMainCanvas.Children);
+                            ActiveWorkSpace.GetMainCanvas.Children, null);
                         thisDialog.Title = "Select Controls by Name";
                         var Result = thisDialog.ShowDialog();
                         if (Result != null && Result == true)

@@ -7,9 +7,8 @@ using System.Windows.Controls;
 using System.IO;
 using System.Windows.Input;
 using System.Windows.Media;
-using QwikTouchProControls.Drawing;
 using Microsoft.Win32;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using ColorPickerControl;
 using QwikTouchProControls.DataSources;
 using DorbeNex.Dialogs;
@@ -310,6 +309,11 @@ namespace DorbeNex
 
         #region DataGrid
 
+        private static bool HasStops(QTPGradient gradient)
+        {
+            return gradient != null && gradient.GradientStops != null && gradient.GradientStops.Count > 0;
+        }
+
         /// <summary>
         /// This sets a single-colour background on the data-grid part named by the grid's
         /// SelectionMode.
@@ -327,24 +331,23 @@ namespace DorbeNex
 
             ColorPickerControl.ColorPickerDialog ColorDialog = new ColorPickerControl.ColorPickerDialog();
             ColorDialog.AddCurrentColors(GetCurrentColors());
-            // The starting colour is pre-filled only when the grid's general Background has at
-            // least one stop. The stop that is read, however, comes from the header, row or
-            // alternating-row background, depending on the mode.
-            if (HasDataGridControl != null && HasDataGridControl.Background != null && HasDataGridControl.Background.GradientStops != null && HasDataGridControl.Background.GradientStops.Count > 0)
+            // The starting colour is pre-filled from the header, row or alternating-row background,
+            // depending on the mode, when that background has at least one stop.
+            if (HasDataGridControl != null)
             {
                 if (HasDataGridControl.Type == "DataGrid")
                 {
                     // Mode names are compared case-insensitively. "ALL" starts from the header
                     // colour. An unrecognised mode leaves the dialog's default starting colour.
-                    if (HasDataGridControl.SelectionMode.ToUpper() == "ALL" || HasDataGridControl.SelectionMode.ToUpper() == "HEADER")
+                    if ((HasDataGridControl.SelectionMode.ToUpper() == "ALL" || HasDataGridControl.SelectionMode.ToUpper() == "HEADER") && HasStops(HasDataGridControl.HeaderBackground))
                     {
                         ColorDialog.StartingColor = HasDataGridControl.HeaderBackground.GradientStops[0].GradientColor;
                     }
-                    else if (HasDataGridControl.SelectionMode.ToUpper() == "ALL ROWS" || HasDataGridControl.SelectionMode.ToUpper() == "ROW")
+                    else if ((HasDataGridControl.SelectionMode.ToUpper() == "ALL ROWS" || HasDataGridControl.SelectionMode.ToUpper() == "ROW") && HasStops(HasDataGridControl.RowBackground))
                     {
                         ColorDialog.StartingColor = HasDataGridControl.RowBackground.GradientStops[0].GradientColor;
                     }
-                    else if (HasDataGridControl.SelectionMode.ToUpper() == "ALTERNATING ROW")
+                    else if (HasDataGridControl.SelectionMode.ToUpper() == "ALTERNATING ROW" && HasStops(HasDataGridControl.AltRowBackground))
                     {
                         ColorDialog.StartingColor = HasDataGridControl.AltRowBackground.GradientStops[0].GradientColor;
                     }
@@ -532,19 +535,18 @@ namespace DorbeNex
 
             ColorPickerControl.ColorPickerDialog ColorDialog = new ColorPickerControl.ColorPickerDialog();
             ColorDialog.AddCurrentColors(GetCurrentColors());
-            // Pre-filling depends on HeaderColor having stops, even when the mode reads RowColor
-            // or AltRowColor.
-            if (HasDataGridControl != null && HasDataGridControl.HeaderColor != null && HasDataGridControl.HeaderColor.GradientStops != null && HasDataGridControl.HeaderColor.GradientStops.Count > 0)
+            // Pre-filling reads the colour of the mode's part when it has stops.
+            if (HasDataGridControl != null)
             {
-                if (HasDataGridControl.SelectionMode.ToUpper() == "ALL" || HasDataGridControl.SelectionMode.ToUpper() == "HEADER")
+                if ((HasDataGridControl.SelectionMode.ToUpper() == "ALL" || HasDataGridControl.SelectionMode.ToUpper() == "HEADER") && HasStops(HasDataGridControl.HeaderColor))
                 {
                     ColorDialog.StartingColor = HasDataGridControl.HeaderColor.GradientStops[0].GradientColor;
                 }
-                else if (HasDataGridControl.SelectionMode.ToUpper() == "ALL ROWS" || HasDataGridControl.SelectionMode.ToUpper() == "ROW")
+                else if ((HasDataGridControl.SelectionMode.ToUpper() == "ALL ROWS" || HasDataGridControl.SelectionMode.ToUpper() == "ROW") && HasStops(HasDataGridControl.RowColor))
                 {
                     ColorDialog.StartingColor = HasDataGridControl.RowColor.GradientStops[0].GradientColor;
                 }
-                else if (HasDataGridControl.SelectionMode.ToUpper() == "ALTERNATING ROW")
+                else if (HasDataGridControl.SelectionMode.ToUpper() == "ALTERNATING ROW" && HasStops(HasDataGridControl.AltRowColor))
                 {
                     ColorDialog.StartingColor = HasDataGridControl.AltRowColor.GradientStops[0].GradientColor;
                 }

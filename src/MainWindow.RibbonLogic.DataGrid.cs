@@ -101,7 +101,7 @@ namespace DorbeNex
                 return;
             }
 
-            Microsoft.Windows.Controls.Ribbon.RibbonToggleButton tbtn = sender as Microsoft.Windows.Controls.Ribbon.RibbonToggleButton;
+            System.Windows.Controls.Ribbon.RibbonToggleButton tbtn = sender as System.Windows.Controls.Ribbon.RibbonToggleButton;
 
             List<QTPControl> selected = new List<QTPControl>();
             foreach (FrameworkElement FE in ActiveWorkSpace.SelectedElements)
@@ -127,7 +127,7 @@ namespace DorbeNex
                 return;
             }
 
-            Microsoft.Windows.Controls.Ribbon.RibbonToggleButton tbtn = sender as Microsoft.Windows.Controls.Ribbon.RibbonToggleButton;
+            System.Windows.Controls.Ribbon.RibbonToggleButton tbtn = sender as System.Windows.Controls.Ribbon.RibbonToggleButton;
 
             List<QTPControl> selected = new List<QTPControl>();
             foreach (FrameworkElement FE in ActiveWorkSpace.SelectedElements)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using QwikTouchProControls;
 using System.IO;
 using Microsoft.Win32;
@@ -11,11 +11,9 @@ using System.Windows.Input;
 using DorbeNex.Dialogs;
 using System.Windows.Data;
 using System.Reflection;
-using Awesomium.Core;
 using Awesomium.Windows.Controls;
 using AvalonDock;
 using System.Data.OleDb;
-using DorbeNex.QTPShared;
 
 
 
@@ -34,7 +32,6 @@ namespace DorbeNex
 
         public QTPTemplate MyClipBoard { get; set; }
 
-        public static RoutedUICommand RecentTemplatesCommand = new RoutedUICommand();
 
 
         DateTime BetaExpiration = Convert.ToDateTime("6/1/2016");
@@ -217,12 +214,12 @@ namespace DorbeNex
         }
         
         /// <summary>
-        /// Autosave files sit in the program folder and start with a tilde; each one found is
+        /// Autosave files sit in the user's temp folder and start with a tilde; each one found is
         /// offered for recovery once and then deleted whether or not it was recovered.
         /// </summary>
         private void CheckAutoSave()
         {
-            string[] Files = Directory.GetFiles(StartupFolder, "~*.qtt");
+            string[] Files = Directory.GetFiles(Path.GetTempPath(), "~*.qtt");
             foreach (string CurFile in Files)
             {
                 // The file may have gone between listing and this check, in which case it is

@@ -5,14 +5,14 @@ using QwikTouchProControls;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.Linq;
 using System.Windows.Controls.Primitives;
 using ColorPickerControl;
 
 namespace DorbeNex
 {
-	public partial class MainWindow : Microsoft.Windows.Controls.Ribbon.RibbonWindow
+	public partial class MainWindow : System.Windows.Controls.Ribbon.RibbonWindow
 	{
 		private void cbSolidBorder_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
@@ -111,11 +111,6 @@ namespace DorbeNex
 							// of the throwaway template, not the live control's gradient object,
 							// so the brush values reach the dialog in the form it reads.
 							Dialog.SelectedGradient = templateOut.QTPControls[0].BorderColor;
-							// This marks the template dirty and adds an undo point as soon as an
-							// existing gradient is loaded into the dialog, before the user has
-							// picked or cancelled.
-							ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
-							ActiveWorkSpace.CreateUndoPoint();
 						}
 
 			// Only OK applies the gradient. The SelectedGradient returned by the dialog is set on
