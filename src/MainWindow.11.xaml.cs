@@ -691,10 +691,13 @@ namespace DorbeNex
 
             // Data
             RibbonButton newDataSourceButton = new RibbonButton();
+            newDataSourceButton.Label = "New Data Source";
             newDataSourceButton.Click += NewDataSource_Click;
             RibbonButton editDataSourceButton = new RibbonButton();
+            editDataSourceButton.Label = "Edit Data Source";
             editDataSourceButton.Click += EditDataSource_Click;
             RibbonButton manageDataSourceButton = new RibbonButton();
+            manageDataSourceButton.Label = "Manage Data Sources";
             manageDataSourceButton.Click += ManageDataSource_Click;
             RibbonGroup dataSourceGroup = AddItems(new RibbonGroup(), newDataSourceButton, editDataSourceButton, manageDataSourceButton);
 
@@ -712,6 +715,7 @@ namespace DorbeNex
             cmbDataSources = new ComboBox();
             cmbDataSources.SelectionChanged += cmbDataSources_SelectionChanged;
             RibbonButton browseDataSourceButton = new RibbonButton();
+            browseDataSourceButton.Label = "Browse";
             browseDataSourceButton.Click += BrowseForDataSource_Click;
             cmbDataFields = new ComboBox();
             bCalculationCalculation = new RibbonMenuItem();
@@ -719,8 +723,10 @@ namespace DorbeNex
             bCalculationType = AddItems(new RibbonSplitButton(), bCalculationCalculation, bCalculationVariables);
             tbFormat = new TextBox();
             RibbonButton applyDataBindingButton = new RibbonButton();
+            applyDataBindingButton.Label = "Apply";
             applyDataBindingButton.Click += ApplyDataBinding_Click;
             RibbonButton clearDataBindingButton = new RibbonButton();
+            clearDataBindingButton.Label = "Clear";
             clearDataBindingButton.Click += ClearDataBinding_Click;
             // The controls are listed in binding workflow order: source, browse, field,
             // calculation type, format, then apply and clear.
@@ -786,14 +792,15 @@ namespace DorbeNex
             Join(bFontClearStroke, ClearFontBorderCommand, "Clear Font Stroke");
             Join(tbBold, FontWeightCommand, "Bold");
             Join(tbItalic, FontStyleCommand, "Italic");
-            rbLeft.Label = "Left";
-            rbCenter.Label = "Center";
-            rbRight.Label = "Right";
-            rbTop.Label = "Top";
-            rbMiddle.Label = "Middle";
-            rbBottom.Label = "Bottom";
-            tbTextWrap.Label = "Wrap";
-            tbCapsLock.Label = "Caps Lock";
+            // These commands only supply the enabled state; the Click handlers make the change.
+            Join(rbLeft, TextAlignmentCommand, "Left");
+            Join(rbCenter, TextAlignmentCommand, "Center");
+            Join(rbRight, TextAlignmentCommand, "Right");
+            Join(rbTop, TextAlignmentCommand, "Top");
+            Join(rbMiddle, TextAlignmentCommand, "Middle");
+            Join(rbBottom, TextAlignmentCommand, "Bottom");
+            Join(tbTextWrap, TextWrappingCommand, "Wrap");
+            Join(tbCapsLock, CapsLockCommand, "Caps Lock");
             Join(bPreviewTemplate, PreviewTemplateCommand, "Preview");
             Join(bSolidTemplateFill, TemplateSolidBackgroundCommand, "Solid Background");
             Join(bGradientTemplateFill, TemplateGradientBackgroundCommand, "Gradient Background");

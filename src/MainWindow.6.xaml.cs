@@ -116,10 +116,9 @@ namespace DorbeNex
                         }
                         else if (mbr == MessageBoxResult.No)
                         {
-                            // "No" stores the absolute path chosen in the dialog, and
-                            // calculationType is not appended here, unlike the other branches.
-                            cmbDataFields.Items.Add(FileName);
-                            cmbDataFields.SelectedItem = FileName;
+                            // "No" stores the absolute path chosen in the dialog.
+                            cmbDataFields.Items.Add(FileName + calculationType);
+                            cmbDataFields.SelectedItem = FileName + calculationType;
                         }
                         else
                         {

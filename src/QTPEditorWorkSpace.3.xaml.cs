@@ -700,6 +700,10 @@ namespace DorbeNex
                 //Remove the  range from the Undo stack.
                 this.UndoStack.RemoveRange(CurrentUndoIndex + 1, UndoStack.Count - CurrentUndoIndex - 1);
             }
+            // Every edit takes an undo point, so this is where the template becomes unsaved. It is
+            // set before the copy, so an undo or redo to this point leaves the template unsaved too.
+            WorkspaceTemplate.isDirty = true;
+
             //Create a deep copy of the template to the new point in the stack
             string serializedTemplate = SerializeQTTemplate(WorkspaceTemplate);
 
@@ -707,8 +711,6 @@ namespace DorbeNex
             // the live template, so later edits cannot change it.
             QwikTouchProControls.QTPTemplate newMemento = (QwikTouchProControls.QTPTemplate)DeserializeQTTemplate(serializedTemplate);
 
-            // Every edit takes an undo point, so this is where the template becomes unsaved.
-            WorkspaceTemplate.isDirty = true;
             //Auto save the template.
             AutoSaveTemplate();
             // FileName is copied onto the snapshot explicitly, so that an undo restores a template

@@ -406,9 +406,10 @@ namespace DorbeNex
                 thisFE = thisBorder;
 
                 // Header i is paired with QTPDataGridCells[i]. The cell list must have at least as
-                // many entries as the header list, or the indexer throws.
+                // many entries as the header list, or the indexer throws. A new grid has no header
+                // list yet and shows no columns.
                 int cellitem = 0;
-                foreach (QTPControl currentHeader in thisControl.QTPDataGridHeaders)
+                foreach (QTPControl currentHeader in thisControl.QTPDataGridHeaders ?? new List<QTPControl>())
                 {
                     DataGridTemplateColumn thiscolumn = new DataGridTemplateColumn();
                     

@@ -39,7 +39,8 @@ namespace DorbeNex {
         private string _startupFolder = "";
 
         public QTPControl SelectedQTPControl { get; set; }
-        public List<FrameworkElement> SelectedElements { get; set; }
+        // Starts empty, so the select commands work on a template before its first click.
+        public List<FrameworkElement> SelectedElements { get; set; } = new List<FrameworkElement>();
         public List<KSDataPort> KSDataPortDataSources { get; set; }
         /// <summary>
         /// Number of consecutive pastes, kept so repeated pastes can be told apart.

@@ -437,7 +437,7 @@ namespace DorbeNex
                 if (thisMacroDef == null)
                 {
                     thisMacroDef = new QTPMacroDef();
-                    thisMacroDef.Source = cmbSource.SelectedItem.ToString();
+                    thisMacroDef.Source = thisSelectedControl.Name;
                     thisMacroDef.Event = cmbSourceEvent.Text;
                     thisSelectedControl.QTPMacroDefs.Add(thisMacroDef);
                 }

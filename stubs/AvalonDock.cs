@@ -111,7 +111,13 @@ namespace AvalonDock
                 Closing(this, e);
             if (e.Cancel)
                 return false;
-            ((ItemsControl)Parent).Items.Remove(this);
+            // The neighbour is selected before the tab goes, so the pane never reports a
+            // selection change with no active document while other tabs remain.
+            ItemsControl pane = (ItemsControl)Parent;
+            int index = pane.Items.IndexOf(this);
+            if (IsSelected && pane.Items.Count > 1)
+                ((DocumentContent)pane.Items[index == 0 ? 1 : index - 1]).IsSelected = true;
+            pane.Items.Remove(this);
             return true;
         }
     }

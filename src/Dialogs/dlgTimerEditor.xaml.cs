@@ -30,6 +30,7 @@ namespace DorbeNex.Dialogs
         public dlgTimerEditor()
         {
             InitializeComponent();
+            ResetInputBoxes();
         }
 
         void BindListBox()

@@ -10,8 +10,9 @@ namespace QwikTouchProControls
     /// <summary>
     /// A QTPGradient to a Brush: an "IMAGE" fill to an ImageBrush of its file, one stop to a
     /// solid colour, "RADIAL" to a radial gradient from OriginX/Y, any other type to a linear
-    /// gradient from StartPoint1/2 to EndPoint1/2. No gradient, or one without stops, gives no
-    /// brush.
+    /// gradient from StartPoint1/2 to EndPoint1/2. No gradient gives a transparent brush, so a
+    /// page or viewer without a background still takes clicks and drops; one without stops gives
+    /// no brush.
     /// </summary>
     public class QTPColorConverter : IValueConverter
     {
@@ -25,7 +26,7 @@ namespace QwikTouchProControls
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             QTPGradient gradient = value as QTPGradient;
-            if (gradient == null) return null;
+            if (gradient == null) return Brushes.Transparent;
 
             if (gradient.Type != null && gradient.Type.ToUpper() == "IMAGE")
             {

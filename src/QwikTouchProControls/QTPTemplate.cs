@@ -12,15 +12,20 @@ namespace QwikTouchProControls
     public class QTPTemplate : INotifyPropertyChanged
     {
         private bool _isDirty;
+        private double _columns;
+        private double _rows;
+        private QTPGradient _background;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
         public List<QTPControl> QTPControls { get; set; } = new List<QTPControl>();
         public string FileName { get; set; }
         public string Description { get; set; }
-        public double Columns { get; set; }
-        public double Rows { get; set; }
-        public QTPGradient Background { get; set; }
+        // The page size binds Columns and Rows, so template properties resize it at once.
+        public double Columns { get { return _columns; } set { _columns = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Columns")); } }
+        public double Rows { get { return _rows; } set { _rows = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Rows")); } }
+        // The page binds Background, so a new template background shows at once.
+        public QTPGradient Background { get { return _background; } set { _background = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Background")); } }
         public bool isDemo { get; set; }
         public List<QTPMacroDef> QTPMacroDefs { get; set; }
         public List<GenericDataSource> GenericDataSources { get; set; }
