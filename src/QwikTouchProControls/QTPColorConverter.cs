@@ -30,13 +30,8 @@ namespace QwikTouchProControls
 
             if (gradient.Type != null && gradient.Type.ToUpper() == "IMAGE")
             {
-                Uri source = QTPImageSourceConverter.MediaUri(gradient.ImageSource, _mediaFolder);
-                if (source == null) return null;
-                BitmapImage bitmap = new BitmapImage();
-                bitmap.BeginInit();
-                bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                bitmap.UriSource = source;
-                bitmap.EndInit();
+                BitmapImage bitmap = QTPImageSourceConverter.LoadMediaBitmap(gradient.ImageSource, _mediaFolder);
+                if (bitmap == null) return null;
                 return new ImageBrush(bitmap);
             }
 

@@ -24,15 +24,8 @@ namespace QwikTouchProControls
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            Uri source = MediaUri(value as string, _mediaFolder);
-            if (source == null) return null;
-
-            BitmapImage bitmap = new BitmapImage();
-            bitmap.BeginInit();
-            // The file is read at once, so it is not kept locked in the media folder.
-            bitmap.CacheOption = BitmapCacheOption.OnLoad;
-            bitmap.UriSource = source;
-            bitmap.EndInit();
+            BitmapImage bitmap = LoadMediaBitmap(value as string, _mediaFolder);
+            if (bitmap == null) return null;
             if (!bitmap.IsDownloading)
             {
                 _control.ImageWidthActual = bitmap.PixelWidth;
@@ -44,6 +37,22 @@ namespace QwikTouchProControls
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// The bitmap of a media name (see MediaUri), or null. The file is read at once, so it is
+        /// not kept locked in the media folder.
+        /// </summary>
+        internal static BitmapImage LoadMediaBitmap(string source, string mediaFolder)
+        {
+            Uri uri = MediaUri(source, mediaFolder);
+            if (uri == null) return null;
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.UriSource = uri;
+            bitmap.EndInit();
+            return bitmap;
         }
 
         /// <summary>
