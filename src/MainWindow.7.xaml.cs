@@ -520,6 +520,8 @@ namespace DorbeNex
 					}
 				}
 				SelectedControl.FileName = SaveDig.FileName;
+				QTPBorderFunctions qbf = new QTPBorderFunctions();
+				SelectedControl.isDemo = !(qbf.isValid("", LicenseType.KS_EDITOR) || qbf.isValid("", LicenseType.QTP_EDITOR));
 				TextWriter SaveFile = new StreamWriter(SelectedControl.FileName);
 				// The template is serialized, passed through QTPFileOps.Encrypt, and written as
 				// one line of text.

@@ -847,9 +847,11 @@ namespace DorbeNex {
 
             // The autosave goes to the user's temp folder as "~" plus the file's base name plus
             // ".qtt". For example, "C:\Layouts\Lobby.qtt" autosaves to "<temp>\~Lobby.qtt", and
-            // each save overwrites the last one. It does not strip TemplateViewer children, set
-            // the demo flag or clear isDirty.
+            // each save overwrites the last one. It sets the demo flag as SaveTemplate does, but
+            // does not strip TemplateViewer children or clear isDirty.
             TextWriter tw = new StreamWriter(System.IO.Path.GetTempPath()+"~"+TempFileName+".qtt");
+            QTPBorderFunctions qbf = new QTPBorderFunctions();
+            WorkspaceTemplate.isDemo = !(qbf.isValid("", LicenseType.KS_EDITOR) || qbf.isValid("", LicenseType.QTP_EDITOR));
 
             tw.WriteLine(QTPFileOps.Encrypt(SerializeQTTemplate(WorkspaceTemplate)));
             tw.Close();
