@@ -37,11 +37,20 @@ namespace DorbeNex {
   public partial class MainWindow : RibbonWindow {
     #region RibbonMenuBinds
 
+    // True while the ribbon is being filled from the selection, so the combo boxes'
+    // SelectionChanged handlers act on the user's choice only and change no control.
+    private bool FillingRibbon;
+
+    private void BindRibbonMenu() {
+      FillingRibbon = true;
+      try { FillRibbonMenu(); } finally { FillingRibbon = false; }
+    }
+
     /// <summary>
     /// Refreshes every ribbon styling control from the current selection. Each Has* property holds
     /// the selected control that supports that feature, or null when none does.
     /// </summary>
-    private void BindRibbonMenu() {
+    private void FillRibbonMenu() {
       // With nothing selected, the spinners and combo boxes are disabled and every Has* property
       // is cleared, so no ribbon control still points at a previously selected element.
       if (ActiveWorkSpace.SelectedElements == null || ActiveWorkSpace.SelectedElements.Count == 0) {
@@ -317,7 +326,7 @@ namespace DorbeNex {
       }
     }
 
-    private void OpenTemplateByFileName(string FileName) {
+    private void OpenTemplateByFileName(string FileName, bool Recovered = false) {
       // Paths are compared case-insensitively. If the template is already open, its tab is brought
       // forward and nothing is loaded.
       foreach (AvalonDock.DocumentContent Tab in TabsPane.Items) {
@@ -337,9 +346,10 @@ namespace DorbeNex {
         QTPEditorWorkSpace newWorkSpace = new QTPEditorWorkSpace(this.StartupFolder);
 
         // The loaded template's FileName is overwritten with the path that was opened, so later
-        // duplicate checks and saves use that path.
+        // duplicate checks and saves use that path. A recovered autosave keeps the FileName
+        // stored in it, so Save goes back to its own file and not to the temp folder.
         newWorkSpace.WorkspaceTemplate = newWorkSpace.OpenTemplate(FileName);
-        newWorkSpace.WorkspaceTemplate.FileName = FileName;
+        if (!Recovered) newWorkSpace.WorkspaceTemplate.FileName = FileName;
 
         AvalonDock.DocumentContent newTab = new AvalonDock.DocumentContent();
         newTab.Closing += new EventHandler<System.ComponentModel.CancelEventArgs>(Tab_Closing);
@@ -358,10 +368,13 @@ namespace DorbeNex {
         newTab.Content = newWorkSpace;
         TabsPane.Items.Add(newTab);
         newTab.Activate();
-        // The template is marked clean only after the tab is built and activated, so a freshly
-        // opened template starts with no pending changes.
-        newWorkSpace.WorkspaceTemplate.isDirty = false;
+        // The starting undo point gives the first edit a state to return to. The template is
+        // marked clean only after that, so a freshly opened template starts with no pending
+        // changes; a recovered one stays unsaved, so closing asks.
+        newWorkSpace.CreateUndoPoint();
+        newWorkSpace.WorkspaceTemplate.isDirty = Recovered;
         newWorkSpace.SelectedElementChanged += new System.Windows.RoutedEventHandler(newWorkSpace_SelectedElementChanged);
+        if (Recovered) return;
         if (Settings.Default.RecentItems == null) {
           Settings.Default.RecentItems = new StringCollection();
         }
@@ -425,7 +438,7 @@ namespace DorbeNex {
           if (TabName(Tab.Title).ToUpper() == System.IO.Path.GetFileName(ActiveWorkSpace.WorkspaceTemplate.FileName.ToUpper())) {
             NewTab = Tab;
           }
-          if (!Tab.IsActiveDocument && Tab.Title != null && TabName(Tab.Title).ToUpper() == saveFileDialog.FileName.ToUpper()) {
+          if (!Tab.IsActiveDocument && Tab.Title != null && TabName(Tab.Title).ToUpper() == System.IO.Path.GetFileName(saveFileDialog.FileName).ToUpper()) {
             System.Windows.MessageBox.Show("There is already an open template by this name, please choose a new name." + System.Environment.NewLine + "(" + saveFileDialog.FileName + ")");
             return false;
           }

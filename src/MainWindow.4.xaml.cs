@@ -756,6 +756,7 @@ namespace DorbeNex
         /// </summary>
         private void cmbFontFamily_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (FillingRibbon) return;
             if (ActiveWorkSpace == null)
             {
                 return;

@@ -46,6 +46,8 @@ namespace DorbeNex
         private void cbRedo_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             Redo();
+            // As after Undo, the selected elements belong to the template that was just replaced.
+            ActiveWorkSpace.DeselectAll();
             e.Handled = true;
         }
 

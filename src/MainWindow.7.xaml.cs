@@ -315,6 +315,7 @@ namespace DorbeNex
 			// Setting tbProperties.ActiveWorkSpace again makes the properties panel refresh after
 			// the deleted controls are gone.
 			tbProperties.ActiveWorkSpace = ActiveWorkSpace;
+			BindRibbonMenu();
 			e.Handled = true;
 		}
 

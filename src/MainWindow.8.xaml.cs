@@ -556,6 +556,7 @@ namespace DorbeNex
         // set the gridlines on all selected controls to the selected value
         private void cmbGridLines_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (FillingRibbon) return;
             if (ActiveWorkSpace == null) { return; }
             if (ActiveWorkSpace.SelectedElements == null || ActiveWorkSpace.SelectedElements.Count < 1)
             {
@@ -609,6 +610,7 @@ namespace DorbeNex
 
         private void cmbSelectionMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (FillingRibbon) return;
             if (ActiveWorkSpace == null) { return; }
             if (ActiveWorkSpace.SelectedElements == null || ActiveWorkSpace.SelectedElements.Count < 1)
             {
@@ -633,6 +635,7 @@ namespace DorbeNex
 
         private void dgFontFamily_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (FillingRibbon) return;
             if (ActiveWorkSpace == null) { return; }
             if (ActiveWorkSpace.SelectedElements == null || ActiveWorkSpace.SelectedElements.Count < 1)
             {

@@ -229,7 +229,7 @@ namespace DorbeNex
                     MessageBoxResult QResult = MessageBox.Show("An AutoSaved Template was found, would you like to recover it?" + Environment.NewLine + Path.GetFileName(CurFile), "Recover Template", MessageBoxButton.YesNo);
                     if (QResult == MessageBoxResult.Yes)
                     {
-                        OpenTemplateByFileName(CurFile);
+                        OpenTemplateByFileName(CurFile, true);
                     }
                         
                     // Deletion runs after the recovery choice, so a recovered template must
