@@ -375,7 +375,14 @@ namespace DorbeNex
                     tempGP.SelectedGradient = tempGrad;
                 }
                 else
-                    tempGP.SelectedGradient = ActiveWorkSpace.WorkspaceTemplate.Background;
+                {
+                    // The dialog edits the gradient it is given while it is open, so it gets a
+                    // copy, read back from a serialized temporary template; Cancel then leaves the
+                    // background as it was.
+                    QTPTemplate copyTemplate = new QTPTemplate();
+                    copyTemplate.Background = ActiveWorkSpace.WorkspaceTemplate.Background;
+                    tempGP.SelectedGradient = ((QTPTemplate)ActiveWorkSpace.DeserializeQTTemplate(ActiveWorkSpace.SerializeQTTemplate(copyTemplate))).Background;
+                }
 
             }
             catch (Exception)

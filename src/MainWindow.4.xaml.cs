@@ -458,8 +458,8 @@ namespace DorbeNex
         }
         
         /// <summary>
-        /// Blur is applied to every control that is not a GROUP, whatever CanModDropShadow says. A
-        /// control without a shadow gets a new one here.
+        /// Blur is applied to every control that is not a GROUP and whose CanModDropShadow is true,
+        /// as the depth is. A control without a shadow gets a new one here.
         /// </summary>
         void SetAllDropShadowBlurs(List<QTPControl> Controls, double DropShadowBlur)
         {
@@ -467,7 +467,7 @@ namespace DorbeNex
 
             foreach (QTPControl control in Controls)
             {
-                if (control.Type.ToUpper() != "GROUP")
+                if (control.CanModDropShadow == true && control.Type.ToUpper() != "GROUP")
                 {
                     if (control.DropShadow != null)
                     {

@@ -422,6 +422,9 @@ namespace DorbeNex
                 {
                     gpd.SelectedGradient = dt.QTPControls[0].AltRowBackground;
                 }
+                // A part cleared by Clear Fill or Clear Font Fill holds no gradient; the dialog
+                // then starts from its own default.
+                if (gpd.SelectedGradient == null) gpd.SelectedGradient = new QTPGradient();
 
 
             }
@@ -633,6 +636,9 @@ namespace DorbeNex
                 {
                     gpd.SelectedGradient = dt.QTPControls[0].AltRowColor;
                 }
+                // A part cleared by Clear Fill or Clear Font Fill holds no gradient; the dialog
+                // then starts from its own default.
+                if (gpd.SelectedGradient == null) gpd.SelectedGradient = new QTPGradient();
             }
 
             if (gpd.ShowDialog().Value)

@@ -476,6 +476,8 @@ namespace DorbeNex
                 bCanModControl.Source = _selectedControl;
                 bCanModControl.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
                 bCanModControl.Path = new PropertyPath(CanModProp);
+                bCanModControl.NotifyOnSourceUpdated = true;
+                CanModControl.SourceUpdated += PropertyEdited;
                 CanModControl.SetBinding(CheckBox.IsCheckedProperty, bCanModControl);
 
                 Grid.SetColumn(CanModControl, 0);
@@ -510,6 +512,7 @@ namespace DorbeNex
             bind_property.Source = _selectedControl;
             bind_property.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             bind_property.Path = new PropertyPath(Property);
+            bind_property.NotifyOnSourceUpdated = true;
 
             switch (Type.ToUpper())
             {
@@ -536,6 +539,10 @@ namespace DorbeNex
                     bEnabled.Path = new PropertyPath("IsChecked");
                     tbox.SetBinding(TextBox.IsEnabledProperty, bEnabled);
                     TargetGrid.Children.Add(tbox);
+                    if (Property == "Name")
+                    {
+                        tbox.SourceUpdated += PropertyEdited;
+                    }
                     if (Property == "CornerRadius")
                     {
                         tbox.PreviewKeyUp += new KeyEventHandler(tboxCornerRadius_PreviewKeyUp);
@@ -629,6 +636,15 @@ namespace DorbeNex
         }
 
 
+        /// <summary>
+        /// An edit of the name or of a can-modify check box leaves the template unsaved and takes
+        /// an undo point, as ribbon edits do.
+        /// </summary>
+        private void PropertyEdited(object sender, DataTransferEventArgs e)
+        {
+            ActiveWorkSpace.CreateUndoPoint();
+        }
+
         private void btn_Click(object sender, RoutedEventArgs e)
         {
 
@@ -672,7 +688,7 @@ namespace DorbeNex
                     double bottomleft =  Convert.ToDouble(values[2]);
                     double bottomright = Convert.ToDouble(values[3]);
 
-                    cr = new CornerRadius(topleft, topright, bottomright, bottomleft);
+                    cr = new CornerRadius(topleft, topright, bottomleft, bottomright);
                 }
             }
             catch (Exception)
@@ -694,6 +710,7 @@ namespace DorbeNex
                     UpdateRadius(ctrl.QTChildren, cr);
                 }
             }
+            ActiveWorkSpace.CreateUndoPoint();
         }
         /// <summary>
         /// Walks the whole tree of children depth-first and sets the same radius on every level. A
@@ -747,6 +764,7 @@ namespace DorbeNex
                     UpdateThickness(ctrl.QTChildren, t);
                 }
             }
+            ActiveWorkSpace.CreateUndoPoint();
 
         }
         /// <summary>

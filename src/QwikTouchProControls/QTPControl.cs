@@ -78,15 +78,15 @@ namespace QwikTouchProControls
         private QTPGradient _rowColor;
         private QTPGradient _altRowColor;
         private string _headerFontFamily;
-        private double _headerFontSize;
+        private double _headerFontSize = 12;
         private string _headerFontWeight;
         private string _headerFontStyle;
         private string _rowFontFamily;
-        private double _rowFontSize;
+        private double _rowFontSize = 12;
         private string _rowFontWeight;
         private string _rowFontStyle;
         private string _altRowFontFamilyValue;
-        private double _altRowFontSizeValue;
+        private double _altRowFontSizeValue = 12;
         private string _altRowFontWeight;
         private string _altRowFontStyle;
         private bool _expandColumn;
