@@ -521,8 +521,7 @@ namespace DorbeNex
 					}
 				}
 				SelectedControl.FileName = SaveDig.FileName;
-				QTPBorderFunctions qbf = new QTPBorderFunctions();
-				SelectedControl.isDemo = !(qbf.isValid("", LicenseType.KS_EDITOR) || qbf.isValid("", LicenseType.QTP_EDITOR));
+				SelectedControl.isDemo = QTPEditorWorkSpace.IsDemoEditor();
 				TextWriter SaveFile = new StreamWriter(SelectedControl.FileName);
 				// The template is serialized, passed through QTPFileOps.Encrypt, and written as
 				// one line of text.

@@ -759,11 +759,8 @@ namespace DorbeNex {
 
             // StreamWriter creates the file or overwrites an existing one from the start.
             TextWriter tw = new StreamWriter(FileName);
-            QTPBorderFunctions qbf=new QTPBorderFunctions();
             
-            // A layout counts as demo unless either the KS_EDITOR or the QTP_EDITOR licence check
-            // passes; one valid licence is enough to save it as a full layout.
-            WorkspaceTemplate.isDemo = !(qbf.isValid("", LicenseType.KS_EDITOR) || qbf.isValid("", LicenseType.QTP_EDITOR));
+            WorkspaceTemplate.isDemo = IsDemoEditor();
             
             // Files whose name contains "~Preview.qtt" still get the demo flag but skip the
             // warning box, so previews can be written without interrupting the user.
@@ -779,6 +776,16 @@ namespace DorbeNex {
             // The dirty flag is cleared only after the write and close succeed. If the writer
             // throws, the layout stays marked as changed.
             WorkspaceTemplate.isDirty = false;
+        }
+
+        /// <summary>
+        /// A layout counts as demo unless either the KS_EDITOR or the QTP_EDITOR licence check
+        /// passes; one valid licence is enough to save it as a full layout. Every write of a
+        /// template file sets its isDemo from this.
+        /// </summary>
+        public static bool IsDemoEditor() {
+            QTPBorderFunctions qbf = new QTPBorderFunctions();
+            return !(qbf.isValid("", LicenseType.KS_EDITOR) || qbf.isValid("", LicenseType.QTP_EDITOR));
         }
 
         /// <summary>
@@ -850,8 +857,7 @@ namespace DorbeNex {
             // each save overwrites the last one. It sets the demo flag as SaveTemplate does, but
             // does not strip TemplateViewer children or clear isDirty.
             TextWriter tw = new StreamWriter(System.IO.Path.GetTempPath()+"~"+TempFileName+".qtt");
-            QTPBorderFunctions qbf = new QTPBorderFunctions();
-            WorkspaceTemplate.isDemo = !(qbf.isValid("", LicenseType.KS_EDITOR) || qbf.isValid("", LicenseType.QTP_EDITOR));
+            WorkspaceTemplate.isDemo = IsDemoEditor();
 
             tw.WriteLine(QTPFileOps.Encrypt(SerializeQTTemplate(WorkspaceTemplate)));
             tw.Close();
