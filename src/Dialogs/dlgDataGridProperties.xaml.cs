@@ -44,8 +44,8 @@ namespace DorbeNex.Dialogs
         QTPEditorWorkSpace _currentWorkSpace;
         /// <summary>
         /// Non-null only between Edit and Add/Update. While set, Add/Update changes these objects
-        /// in place and does not append new ones. bCancel_Click only resets the button, so these
-        /// stay set and the next Add still updates the column picked for editing.
+        /// in place and does not append new ones. bCancel_Click resets the button and clears
+        /// these, so the next Add appends a new column.
         /// </summary>
         QTPControl HeaderToEdit;
         QTPControl CellToEdit;
@@ -85,6 +85,10 @@ namespace DorbeNex.Dialogs
             }
             // The cast to bool assumes each check box is never in the null (indeterminate) state.
             // That holds while IsThreeState stays false.
+            if (SelectedDataGrid == null)
+            {
+                _selectedDataGrid = new QTPControl();
+            }
             SelectedDataGrid.DataSourceFileName = this.tbDataSource.Text;
             _selectedDataGrid.AutoScrollToLastRow = (bool)chkAutoScroll.IsChecked;
             _selectedDataGrid.AutoSelectLastRow = (bool)chkAutoSelect.IsChecked;
@@ -644,7 +648,7 @@ namespace DorbeNex.Dialogs
 
         /// <summary>
         /// Loads the selected column into the editor fields and marks it as the target for the next
-        /// Add/Update. The source path is reset to the grid's saved path without calling
+        /// Add/Update. When no source is chosen, the source path is set to the grid's saved path without calling
         /// DataSourceChanged, so cmbColumns still holds the columns of whatever source was last
         /// loaded. Selecting DataPath only works if that list contains it.
         /// </summary>
@@ -663,7 +667,10 @@ namespace DorbeNex.Dialogs
                 {
                     HeaderToEdit = SelectedDataGrid.QTPDataGridHeaders[i];
                     CellToEdit = SelectedDataGrid.QTPDataGridCells[i];
-                    this.tbDataSource.Text = SelectedDataGrid.DataSourceFileName;
+                    if (this.tbDataSource.Text == "")
+                    {
+                        this.tbDataSource.Text = SelectedDataGrid.DataSourceFileName;
+                    }
                     // Changing the selection fires cmbColumns_SelectionChanged, which overwrites
                     // tbHeader and tbFormat. That is why both are set after this line.
                     cmbColumns.SelectedItem = CellToEdit.DataPath;
@@ -693,6 +700,8 @@ namespace DorbeNex.Dialogs
 
             bAddUpdate.Content = "Add";
             bCancel.Visibility = System.Windows.Visibility.Collapsed;
+            HeaderToEdit = null;
+            CellToEdit = null;
         }
     }
 
