@@ -101,8 +101,12 @@ namespace DorbeNex.Dialogs
             rbDateTime.Content = rbDateTime.Content + " (" + DateTime.Now.ToString() + ")"; 
 
             // If a format was set before loading, this previews it. A custom format that DateTime
-            // cannot parse throws here, because only the custom-format handlers catch that.
-            tPreview.Text = DateTime.Now.ToString(SelectedDateTimeFormat);
+            // cannot parse leaves the previous preview on screen.
+            try
+            {
+                tPreview.Text = DateTime.Now.ToString(SelectedDateTimeFormat);
+            }
+            catch (FormatException) { }
         }
 
         private void rbShortTime_Checked(object sender, RoutedEventArgs e)
