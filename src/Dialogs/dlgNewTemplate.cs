@@ -213,6 +213,12 @@ namespace DorbeNex.Dialogs
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
+            double parsed;
+            if (!double.TryParse(tColumns.Text, out parsed) || !double.TryParse(tRows.Text, out parsed))
+            {
+                MessageBox.Show("Columns and rows must be numbers.");
+                return;
+            }
             DialogResult = true;
         }
 
