@@ -348,6 +348,9 @@ namespace DorbeNex.Dialogs
                 // "Layout" gives each tile 100 units, matching the 100x100 boxes in
                 // AddSampleBoxes. For example, 5 columns by 5 rows gives 500x500. The Viewbox then
                 // scales the canvas uniformly into the 400x300 border.
+                double cols, rows;
+                if (!double.TryParse(tColumns.Text, out cols) || !double.TryParse(tRows.Text, out rows))
+                    return;
                 DesktopPreview.Width = Columns * 100;
                 DesktopPreview.Height = Rows * 100;
             }
@@ -433,24 +436,26 @@ namespace DorbeNex.Dialogs
                 // The old boxes are removed before new ones are added, so repeated redraws do not
                 // stack boxes on top of each other.
                 TemplatePreview.Children.Clear();
+                TemplatePreview.ColumnDefinitions.Clear();
+                TemplatePreview.RowDefinitions.Clear();
                 double  w = Convert.ToDouble(tColumns.Text),
                         h = Convert.ToDouble(tRows.Text);
                         
-                for (double i = 0; i <= w; i++)
+                for (double i = 0; i < w; i++)
                 {
                     TemplatePreview.ColumnDefinitions.Add(new ColumnDefinition());
                 }
 
-                for (double i = 0; i <= h; i++)
+                for (double i = 0; i < h; i++)
                 {
                     TemplatePreview.RowDefinitions.Add(new RowDefinition());
                 }
 
                 // Cells are indexed by the same counters that built the definitions. Column i and
                 // row z each address one box.
-                for (double i = 0; i <= w; i++)
+                for (double i = 0; i < w; i++)
                 {
-                    for (double z = 0; z <= h; z++)
+                    for (double z = 0; z < h; z++)
                     {
                         Border box = new Border();
                         box.Background = new SolidColorBrush(Colors.White);
