@@ -174,10 +174,11 @@ namespace DorbeNex
 
             foreach (FrameworkElement FE in ActiveWorkSpace.SelectedElements)
             {
-                // Unlike NudgeControls, there is no null check before TweakControl, and
-                // TweakControl reads the control's size straight away.
+                // As in NudgeControls, a selected element with no matching control is skipped,
+                // since TweakControl reads the control's size straight away.
                 QTPControl selectedQTPC = ActiveWorkSpace.WorkspaceTemplate.QTPControls.Find(qtpc => qtpc.Id.ToString() == FE.Tag.ToString());
-                TweakControl(selectedQTPC, Parameter);
+                if (selectedQTPC != null)
+                    TweakControl(selectedQTPC, Parameter);
 
             }
 
