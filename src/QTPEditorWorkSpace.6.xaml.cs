@@ -360,9 +360,10 @@ namespace DorbeNex
                     // so it is still saved.
                     qtpc.Opacity = 0;
                 }
+                DeselectAll();
                 SelectedElements.Clear();
-                // The selection list is dropped here without removing the adorners or context
-                // menus added by SelectElement.
+                // The adorners and context menus added by SelectElement are removed before the
+                // selection list is dropped.
                 SelectedElements = null;
                 WorkspaceTemplate.isDirty = true;
             }
