@@ -229,7 +229,7 @@ namespace DorbeNex
             int iRow = 0;
             foreach (string param in Parameters)
             {
-                string[] sParams = param.Split(';');
+                string[] sParams = param.Split(new char[] { ';' }, 2);
                 g.RowDefinitions.Add(new RowDefinition());
                 TextBlock tbTitle = new TextBlock();
                 tbTitle.Width = 75;

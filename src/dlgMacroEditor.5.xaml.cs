@@ -39,7 +39,7 @@ namespace DorbeNex
         // Split(';')[1] needs a ';' in the stored string. A parameter without one throws an
         // IndexOutOfRangeException here and in every similar read below.
         if (this.EditMode && list.Count >= 1)
-          this.tbMessage.Text = list[0].Split(';')[1];
+          this.tbMessage.Text = list[0].Split(new char[] { ';' }, 2)[1];
       }
       if (this.cmbActions.Text.ToUpper() == "SHOW PROMPT")
       {
@@ -48,7 +48,7 @@ namespace DorbeNex
         // show-template branch shows it; the prompt, close and refresh branches hide it.
         this.TemplateAlreadyRunningPanel.Visibility = System.Windows.Visibility.Collapsed;
         if (this.EditMode && list.Count >= 1)
-          this.tbPrompt.Text = list[0].Split(';')[1];
+          this.tbPrompt.Text = list[0].Split(new char[] { ';' }, 2)[1];
       }
       if (this.cmbActions.Text.ToUpper() == "SHOW TEMPLATE")
       {
@@ -79,7 +79,7 @@ namespace DorbeNex
         // This is the only single-value branch that guards against a null list and an empty first
         // entry.
         if (this.EditMode && list != null && list.Count > 0 && list[0] != "")
-          this.tbText.Text = list[0].Split(';')[1];
+          this.tbText.Text = list[0].Split(new char[] { ';' }, 2)[1];
       }
       if (this.cmbActions.Text.ToUpper() == "SEND CODE")
       {
@@ -193,7 +193,7 @@ namespace DorbeNex
           // any other value.
           if (list.Count >= 3)
           {
-            this.tbChangeText.Text = list[1].Split(';')[1];
+            this.tbChangeText.Text = list[1].Split(new char[] { ';' }, 2)[1];
             this.chkAppendText.IsChecked = new bool?(Convert.ToBoolean(list[2].Split(';')[1]));
           }
         }
@@ -296,7 +296,7 @@ namespace DorbeNex
       {
         this.spWebBrowserStream.Visibility = System.Windows.Visibility.Visible;
         if (this.EditMode && list.Count >= 2)
-          this.tbChangeBrowserString.Text = list[1].Split(';')[1];
+          this.tbChangeBrowserString.Text = list[1].Split(new char[] { ';' }, 2)[1];
       }
       if (this.cmbActions.Text.ToUpper() == "MOVE PROGRAM" || this.cmbActions.Text.ToUpper() == "OPEN PROGRAM" || this.cmbActions.Text.ToUpper() == "CLOSE PROGRAM" || this.cmbActions.Text.ToUpper() == "ACTIVATE PROGRAM" || this.cmbActions.Text.ToUpper() == "MINIMIZE PROGRAM" || this.cmbActions.Text.ToUpper() == "MAXIMIZE PROGRAM" || this.cmbActions.Text.ToUpper() == "SET ACTIVE PROGRAM")
       {
