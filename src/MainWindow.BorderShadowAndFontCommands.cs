@@ -38,7 +38,7 @@ namespace DorbeNex
 
 			// On Cancel nothing is applied: the template is not marked dirty and no undo point is
 			// created.
-			if (((Window)dialog).ShowDialog().Value)
+			if (dialog.ShowDialog().Value)
 			{
 				// A solid colour is stored as a gradient with a single stop at offset 0, so solid,
 				// gradient and image fills all use the QTPGradient type.
@@ -322,7 +322,7 @@ namespace DorbeNex
 			else
 				Dialog.StartingColor = System.Windows.Media.Colors.Black;
 
-			if (((Window)Dialog).ShowDialog().Value)
+			if (Dialog.ShowDialog().Value)
 			{
 				// get the list of selected controls
 				List<QTPControl> selectedControls = new List<QTPControl>();
@@ -389,7 +389,7 @@ namespace DorbeNex
 			}
 
 			// set all text wrapping
-			SetAllTextWrapping(selectedControls, ((ToggleButton)button).IsChecked.Value);
+			SetAllTextWrapping(selectedControls, button.IsChecked.Value);
 
 			// set the isDirty flag
 			ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
@@ -412,7 +412,7 @@ namespace DorbeNex
 			}
 
 			// set all caps lock
-			SetAllCapsLock(selectedControls, ((ToggleButton)button).IsChecked.Value);
+			SetAllCapsLock(selectedControls, button.IsChecked.Value);
 
 			// set the isDirty flag
 			ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
@@ -490,7 +490,7 @@ namespace DorbeNex
 
 			// The colour is applied to every matched selected control, not only to the text
 			// control used for the starting colour.
-			if (((Window)dialog).ShowDialog().Value)
+			if (dialog.ShowDialog().Value)
 			{
 				QTPGradient gradient = new QTPGradient();
 				gradient.GradientStops = new List<QTPGradientStop>();

@@ -1141,7 +1141,6 @@ namespace DorbeNex
             {
                 return;
             }
-            string NudgeDirection = e.Parameter.ToString();
 
             e.Handled = true;
 

@@ -20,7 +20,6 @@ namespace DorbeNex
 
             if (e.Parameter != null)
             {
-                string param = e.Parameter.ToString();
                 e.Handled = true;
             }
         }
@@ -31,7 +30,6 @@ namespace DorbeNex
 
             if (e.Parameter != null)
             {
-                string param = e.Parameter.ToString();
                 e.Handled = true;
             }
         }
@@ -42,7 +40,6 @@ namespace DorbeNex
 
             if (e.Parameter != null)
             {
-                string param = e.Parameter.ToString();
                 e.Handled = true;
             }
         }

@@ -254,7 +254,6 @@ namespace DorbeNex
 
             dlg.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             dlg.Owner = this;
-            dlg.Owner = this;
             // Uses the first screen in the list to size the default grid, one column or row per
             // 100 pixels of working area; a 1920 by 1040 area gives 19 columns and 10 rows.
             var screen = System.Windows.Forms.Screen.AllScreens[0];
