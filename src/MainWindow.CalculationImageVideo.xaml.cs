@@ -181,12 +181,12 @@ namespace DorbeNex
             if (dlg.ShowDialog().Value)
             {
                 // A solid outline is stored as a one-stop gradient at offset 0.0.
-                QTPGradient newBackground = new QTPGradient();
-                newBackground.GradientStops = new List<QTPGradientStop>();
+                QTPGradient newStrokeColor = new QTPGradient();
+                newStrokeColor.GradientStops = new List<QTPGradientStop>();
                 QTPGradientStop newGradientStop = new QTPGradientStop();
                 newGradientStop.Offset = 0.0;
                 newGradientStop.GradientColor = dlg.SelectedColor;
-                newBackground.GradientStops.Add(newGradientStop);
+                newStrokeColor.GradientStops.Add(newGradientStop);
                 List<QTPControl> SelectedQTPControls = new List<QTPControl>();
                 foreach (FrameworkElement FE in ActiveWorkSpace.SelectedElements)
                 {
@@ -199,7 +199,7 @@ namespace DorbeNex
                         SelectedQTPControls.Add(foundControl);
                     }
                 }
-                SetAllFontStrokeColor(SelectedQTPControls, newBackground);
+                SetAllFontStrokeColor(SelectedQTPControls, newStrokeColor);
                 // The undo point is taken after the change, so it records the new state.
                 ActiveWorkSpace.CreateUndoPoint();
             }
@@ -261,11 +261,11 @@ namespace DorbeNex
             String ImageSource = ActiveWorkSpace.ImageDialog();
             if (ImageSource != null && ImageSource != "")
             {
-                QTPGradient newBackground = new QTPGradient();
+                QTPGradient newStrokeColor = new QTPGradient();
                 // An image outline uses the "IMAGE" gradient type; a null or empty path from the
                 // dialog means cancel, and nothing changes.
-                newBackground.Type = "IMAGE";
-                newBackground.ImageSource = ImageSource;
+                newStrokeColor.Type = "IMAGE";
+                newStrokeColor.ImageSource = ImageSource;
                 List<QTPControl> SelectedQTPControls = new List<QTPControl>();
                 foreach (FrameworkElement FE in ActiveWorkSpace.SelectedElements)
                 {
@@ -275,7 +275,7 @@ namespace DorbeNex
                         SelectedQTPControls.Add(foundControl);
                     }
                 }
-                SetAllFontStrokeColor(SelectedQTPControls, newBackground);
+                SetAllFontStrokeColor(SelectedQTPControls, newStrokeColor);
                 ActiveWorkSpace.CreateUndoPoint();
             }
             e.Handled = true;

@@ -409,9 +409,6 @@ namespace DorbeNex
             ActiveWorkSpace.CreateUndoPoint();
         }
 
-        /// <summary>
-        /// Despite the local name "depth", the spinner value here is passed on as the blur amount.
-        /// </summary>
         private void DropShadowBlurSpinner_SpinnerValueChanged(object sender, RoutedEventArgs e)
         {
             if (ActiveWorkSpace == null)
@@ -437,8 +434,8 @@ namespace DorbeNex
                 }
             }
 
-            double depth = (double)spinner.Value;
-            SetAllDropShadowBlurs(QTPControls, depth);
+            double blur = (double)spinner.Value;
+            SetAllDropShadowBlurs(QTPControls, blur);
             ActiveWorkSpace.CreateUndoPoint();
         }
 

@@ -263,8 +263,7 @@ namespace DorbeNex
             texts = DlgText.Split(',');
             if (texts.Count() <= 0)
             {
-                string s = ",";
-                texts = s.Split(',');
+                texts = ",".Split(',');
             }
             foreach (string CurrentText in texts)
             {
@@ -358,7 +357,7 @@ namespace DorbeNex
             WebBrowserURLDialog.WebBrowserURL = SelectedElement.WebBrowserURL;
             if (WebBrowserURLDialog.ShowDialog() == true && WebBrowserURLDialog.DialogResult==true)
             {
-                List<QTPControl> DataGridItems = new List<QTPControl>();
+                List<QTPControl> BrowserControls = new List<QTPControl>();
                 foreach (FrameworkElement FE in ActiveWorkSpace.SelectedElements)
                 {
                     QTPControl QTPC = ActiveWorkSpace.WorkspaceTemplate.QTPControls.Find(qtpc => qtpc.Id.ToString() == FE.Tag.ToString());
@@ -367,7 +366,7 @@ namespace DorbeNex
                        
                             QTPC.isURLSource = WebBrowserURLDialog.isURLSource;
                             QTPC.WebBrowserURL = WebBrowserURLDialog.WebBrowserURL;
-                            DataGridItems.Add(QTPC);
+                            BrowserControls.Add(QTPC);
                             try
                             {
                                 Border br = (Border)FE;
@@ -403,8 +402,8 @@ namespace DorbeNex
         {
             if (FolderName.Length >= 6 && FolderName.Substring(0, 6) == "\\Media")
             {
-                string templateName = System.IO.Path.GetFileName(FolderName);
-                return Settings.Default.MediaFolder + "\\" + templateName;
+                string fileName = System.IO.Path.GetFileName(FolderName);
+                return Settings.Default.MediaFolder + "\\" + fileName;
             }
             else { return FolderName; }
         }
@@ -413,8 +412,8 @@ namespace DorbeNex
         {
             if (FolderName.Length >= 9 && FolderName.Substring(0, 9).ToUpper() == "\\PROGRAMS")
             {
-                string templateName = System.IO.Path.GetFileName(FolderName);
-                return Settings.Default.ProgramsFolder + "\\" + templateName;
+                string fileName = System.IO.Path.GetFileName(FolderName);
+                return Settings.Default.ProgramsFolder + "\\" + fileName;
             }
             else { return FolderName; }
         }

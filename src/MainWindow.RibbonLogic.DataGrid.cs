@@ -206,15 +206,15 @@ namespace DorbeNex
         private void cmbDataSources_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (ActiveWorkSpace == null) return;
-            ComboBox cmbTemplateSelector = sender as ComboBox;
+            ComboBox cmbDataSourceSelector = sender as ComboBox;
 
             // A cleared selection can raise this event with no item, so the handler returns early
             // and leaves the field list as it was.
-            if (cmbTemplateSelector.SelectedItem == null) return;
+            if (cmbDataSourceSelector.SelectedItem == null) return;
 
             // The data source is opened by the text shown in the combo box. A null result means it
             // could not be opened, and the field list stays unchanged.
-            GenericDataSource source = ActiveWorkSpace.OpenDataSource(cmbTemplateSelector.SelectedItem.ToString());
+            GenericDataSource source = ActiveWorkSpace.OpenDataSource(cmbDataSourceSelector.SelectedItem.ToString());
             if (source == null) return;
             // Each case clears the field list first, so fields from the previously selected source
             // never mix with the new ones. Types not listed fall to the default case and leave the

@@ -495,14 +495,14 @@ namespace DorbeNex
             // This menu item is kept only in a local variable and reached through its Click
             // handler. It sits between Save As and Template Properties because of its position in
             // the list.
-            RibbonApplicationMenuItem applicationMenuItem = new RibbonApplicationMenuItem();
-            applicationMenuItem.Click += RibbonApplicationMenuItem_Click;
+            RibbonApplicationMenuItem printMenuItem = new RibbonApplicationMenuItem();
+            printMenuItem.Click += RibbonApplicationMenuItem_Click;
             mTemplateProperties = new RibbonApplicationMenuItem();
             mClose = new RibbonApplicationMenuItem();
             mAbout = new RibbonApplicationMenuItem();
-            applicationMenuItem.Header = "Print";
+            printMenuItem.Header = "Print";
             AddItems(AppMenu, Join(mNew, NewTemplateCommand, "New"), Join(mOpen, OpenTemplateCommand, "Open"), Join(mSave, SaveTemplateCommand, "Save"),
-                Join(mSaveAs, SaveTemplateAsCommand, "Save As"), applicationMenuItem, Join(mTemplateProperties, ActiveTemplatePropertiesCommand, "Template Properties"),
+                Join(mSaveAs, SaveTemplateAsCommand, "Save As"), printMenuItem, Join(mTemplateProperties, ActiveTemplatePropertiesCommand, "Template Properties"),
                 Join(mClose, CloseActiveTemplateCommand, "Close"), Join(mAbout, AboutCommand, "About"));
 
             // The recent items list is the StackPanel inside this grid, shown in the application

@@ -380,14 +380,14 @@ namespace DorbeNex
             }
         }
         
-        void SetAllFontStrokeColor(List<QTPControl> Controls, QTPGradient QTPFontColor)
+        void SetAllFontStrokeColor(List<QTPControl> Controls, QTPGradient QTPFontStrokeColor)
         {
             foreach (QTPControl control in Controls)
             {
-                control.FontStrokeColor = QTPFontColor;
+                control.FontStrokeColor = QTPFontStrokeColor;
                 if (control.QTChildren != null && control.QTChildren.Count > 0)
                 {
-                    SetAllFontStrokeColor(control.QTChildren, QTPFontColor);
+                    SetAllFontStrokeColor(control.QTChildren, QTPFontStrokeColor);
                 }
             }
         }

@@ -416,7 +416,6 @@ namespace DorbeNex {
       // Configure save file dialog box
       Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
       saveFileDialog.DefaultExt = ".qtt"; // Default file extension
-      string STemDir = GetTemplateFolder();
       if (Directory.Exists(Settings.Default.TemplateFolder)) saveFileDialog.InitialDirectory = Settings.Default.TemplateFolder;
       if (File.Exists(ActiveWorkSpace.WorkspaceTemplate.FileName)) {
         saveFileDialog.FileName = System.IO.Path.GetFileNameWithoutExtension(ActiveWorkSpace.WorkspaceTemplate.FileName);
@@ -430,13 +429,13 @@ namespace DorbeNex {
       if (result == true) {
         // Save Template
         if (!GetActiveWorkSpace()) return false;
-        AvalonDock.DocumentContent NewTab = null;
+        AvalonDock.DocumentContent ActiveTab = null;
         // This scan finds the active tab by its current title, before the file name changes. It
         // also refuses a new name that matches another open tab's title.
         foreach (AvalonDock.DocumentContent Tab in TabsPane.Items) {
           if (ActiveWorkSpace == null || ActiveWorkSpace.WorkspaceTemplate == null || ActiveWorkSpace.WorkspaceTemplate.FileName == null) return false;
           if (TabName(Tab.Title).ToUpper() == System.IO.Path.GetFileName(ActiveWorkSpace.WorkspaceTemplate.FileName.ToUpper())) {
-            NewTab = Tab;
+            ActiveTab = Tab;
           }
           if (!Tab.IsActiveDocument && Tab.Title != null && TabName(Tab.Title).ToUpper() == System.IO.Path.GetFileName(saveFileDialog.FileName).ToUpper()) {
             System.Windows.MessageBox.Show("There is already an open template by this name, please choose a new name." + System.Environment.NewLine + "(" + saveFileDialog.FileName + ")");
@@ -446,14 +445,14 @@ namespace DorbeNex {
         // The new path is assigned before the title is rebound, because the title binding captures
         // the file name as its ConverterParameter.
         ActiveWorkSpace.WorkspaceTemplate.FileName = saveFileDialog.FileName;
-        if (NewTab != null) {
+        if (ActiveTab != null) {
           System.Windows.Data.Binding fbind = new System.Windows.Data.Binding();
           fbind.Source = ActiveWorkSpace.WorkspaceTemplate;
           fbind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
           fbind.ConverterParameter = ActiveWorkSpace.WorkspaceTemplate.FileName;
           fbind.Converter = new QwikTouchProControls.isTemplateDirtyConverter();
           fbind.Path = new PropertyPath("isDirty");
-          NewTab.SetBinding(AvalonDock.DocumentContent.TitleProperty, fbind);
+          ActiveTab.SetBinding(AvalonDock.DocumentContent.TitleProperty, fbind);
         } else {
           ShowMessage("Current Tab was null");
         }
@@ -498,11 +497,11 @@ namespace DorbeNex {
     private void ShowPreviousTab() {
       // Moves to the previous tab and wraps to the last tab from the first one.
       if (TabsPane.SelectedIndex > 0) {
-        AvalonDock.DocumentContent NextTab = TabsPane.Items[TabsPane.SelectedIndex - 1] as AvalonDock.DocumentContent;
-        NextTab.Activate();
+        AvalonDock.DocumentContent PreviousTab = TabsPane.Items[TabsPane.SelectedIndex - 1] as AvalonDock.DocumentContent;
+        PreviousTab.Activate();
       } else {
-        AvalonDock.DocumentContent NextTab = TabsPane.Items[TabsPane.Items.Count - 1] as AvalonDock.DocumentContent;
-        NextTab.Activate();
+        AvalonDock.DocumentContent PreviousTab = TabsPane.Items[TabsPane.Items.Count - 1] as AvalonDock.DocumentContent;
+        PreviousTab.Activate();
       }
     }
 

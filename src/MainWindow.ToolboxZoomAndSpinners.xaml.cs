@@ -279,18 +279,18 @@ namespace DorbeNex
                     }
                     else
                     {
-                        bool tempB = false;
+                        bool alreadyListed = false;
                         foreach (System.Windows.Media.Color tempColor in returnColors)
                         {
                             // Color equality compares every channel, so two colors that differ
                             // only in alpha both stay in the list.
                             if (tempColor == tempStop.GradientColor)
                             {
-                                tempB = true;
+                                alreadyListed = true;
                             }
                         }
 
-                        if (!tempB)
+                        if (!alreadyListed)
                         {
                             returnColors.Add(tempStop.GradientColor);
                         }
@@ -404,16 +404,16 @@ namespace DorbeNex
             //let the user pick an image
             if (GetActiveWorkSpace())
             {
-                string tempString = ActiveWorkSpace.ImageDialog();
+                string imagePath = ActiveWorkSpace.ImageDialog();
                 // A null or empty path means no image was chosen, and nothing changes.
-                if (tempString != null && tempString != "")
+                if (imagePath != null && imagePath != "")
                 {
                     QTPGradient tempGrad = new QTPGradient();
                     // An image background is a gradient of Type "IMAGE" that carries a path and no
                     // stops.
                     tempGrad.Type = "IMAGE";
 
-                    tempGrad.ImageSource = tempString;
+                    tempGrad.ImageSource = imagePath;
 
                     ActiveWorkSpace.WorkspaceTemplate.Background = tempGrad;
                     ActiveWorkSpace.CreateUndoPoint();
@@ -465,14 +465,14 @@ namespace DorbeNex
                 tempDC = null;
 
                 //let's get rid of the AutoSave Templates that we've artifically opened.
-                string[] tempStringArray = Directory.GetFiles(System.IO.Path.GetTempPath(), "~*.qtt");
-                foreach (string tempString in tempStringArray)
+                string[] autoSaveFiles = Directory.GetFiles(System.IO.Path.GetTempPath(), "~*.qtt");
+                foreach (string autoSaveFile in autoSaveFiles)
                 {
-                    if (File.Exists(tempString))
+                    if (File.Exists(autoSaveFile))
                     {
                         try
                         {
-                            File.Delete(tempString);
+                            File.Delete(autoSaveFile);
                         }
                         catch (System.Exception x)
                         {
@@ -804,7 +804,7 @@ namespace DorbeNex
             }
         }
 
-        private void SetAllDataGridColors(List<QTPControl> Controls, QTPGradient QTPBackGround)
+        private void SetAllDataGridColors(List<QTPControl> Controls, QTPGradient QTPColor)
         {
             foreach (QTPControl c in Controls)
             {
@@ -820,17 +820,17 @@ namespace DorbeNex
                     // This uses the same mode mapping as the backgrounds, but sets the text
                     // colors.
                     if (c.SelectionMode.ToUpper() == "ALL" || c.SelectionMode.ToUpper() == "HEADER")
-                        c.HeaderColor = QTPBackGround;
+                        c.HeaderColor = QTPColor;
 
                     if (c.SelectionMode.ToUpper() == "ALL" || c.SelectionMode.ToUpper() == "ALL ROWS" || c.SelectionMode.ToUpper() == "ROW")
-                        c.RowColor = QTPBackGround;
+                        c.RowColor = QTPColor;
 
                     if (c.SelectionMode.ToUpper() == "ALL" || c.SelectionMode.ToUpper() == "ALL ROWS" || c.SelectionMode.ToUpper() == "ALTERNATING ROW")
-                        c.AltRowColor = QTPBackGround;
+                        c.AltRowColor = QTPColor;
                 }
                 if (c.QTChildren != null && c.QTChildren.Count > 0)
                 {
-                    SetAllDataGridColors(c.QTChildren, QTPBackGround);
+                    SetAllDataGridColors(c.QTChildren, QTPColor);
                 }
 
             }
