@@ -174,7 +174,7 @@ namespace DorbeNex
 
 		private void cbAbout_Executed(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
 		{
-			AboutBox1 MyBox = new AboutBox1(this);
+			AboutBox MyBox = new AboutBox(this);
 			QTPBorderFunctions MyHash = new QTPBorderFunctions();
 			MyBox.description.Text = "QwikTouchPro Editor";
 			MyBox.description.Text += Environment.NewLine;

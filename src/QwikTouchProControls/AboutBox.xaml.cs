@@ -5,9 +5,9 @@ namespace QwikTouchProControls
     /// <summary>
     /// The About box. The caller fills description; OK closes it.
     /// </summary>
-    public partial class AboutBox1 : Window
+    public partial class AboutBox : Window
     {
-        public AboutBox1(Window owner)
+        public AboutBox(Window owner)
         {
             InitializeComponent();
             Owner = owner;
