@@ -98,15 +98,15 @@ namespace DorbeNex.Dialogs
 
         private void BindControls()
         {
-            Binding myBinding1 = new Binding();
-            myBinding1.Source = thisQTPGradientStop;
-            myBinding1.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-            myBinding1.Path = new PropertyPath("Offset");
-            myBinding1.StringFormat = "0.##";
+            Binding offsetBinding = new Binding();
+            offsetBinding.Source = thisQTPGradientStop;
+            offsetBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+            offsetBinding.Path = new PropertyPath("Offset");
+            offsetBinding.StringFormat = "0.##";
 
             // Bound to the stop object's unrounded Offset, shown to two places like this control's
             // rounded property.
-            tOffset.SetBinding(TextBlock.TextProperty, myBinding1);
+            tOffset.SetBinding(TextBlock.TextProperty, offsetBinding);
         }
 
 

@@ -193,14 +193,14 @@ namespace DorbeNex.Dialogs
                                 "Add to DataSource Folder?", MessageBoxButton.YesNoCancel))
                             {
                                 case MessageBoxResult.Yes:
-                                    string Location = System.IO.Path.GetFileName(DataSourceFile);
-                                    if (System.IO.File.Exists(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location))
+                                    string justFilename = System.IO.Path.GetFileName(DataSourceFile);
+                                    if (System.IO.File.Exists(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename))
                                     {
-                                        MessageBoxResult result = MessageBox.Show(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location + Environment.NewLine + "Already Exists, Overwrite?", "Overwrite", MessageBoxButton.YesNo);
+                                        MessageBoxResult result = MessageBox.Show(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename + Environment.NewLine + "Already Exists, Overwrite?", "Overwrite", MessageBoxButton.YesNo);
                                         if (result == MessageBoxResult.Yes)
                                         {
-                                            System.IO.File.Copy(DataSourceFile, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location, true);
-                                            tbDataSource.Text = DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location;
+                                            System.IO.File.Copy(DataSourceFile, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename, true);
+                                            tbDataSource.Text = DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename;
                                         }
                                         else
                                         {
@@ -214,7 +214,7 @@ namespace DorbeNex.Dialogs
                                         // The target file does not exist here; the overwrite flag
                                         // only matters if it appears between the check and the
                                         // copy.
-                                        System.IO.File.Copy(DataSourceFile, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location, true);
+                                        System.IO.File.Copy(DataSourceFile, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename, true);
                                         tbDataSource.Text = "\\Programs\\" + System.IO.Path.GetFileName(DataSourceFile);
                                     }
 
@@ -275,14 +275,14 @@ namespace DorbeNex.Dialogs
                                 "Add to DataSource Folder?", MessageBoxButton.YesNoCancel))
                             {
                                 case MessageBoxResult.Yes:
-                                    string Location = System.IO.Path.GetFileName(FileName);
-                                    if (System.IO.File.Exists(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location))
+                                    string justFilename = System.IO.Path.GetFileName(FileName);
+                                    if (System.IO.File.Exists(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename))
                                     {
-                                        MessageBoxResult result = MessageBox.Show(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location + Environment.NewLine + "Already Exists, Overwrite?", "Overwrite", MessageBoxButton.YesNo);
+                                        MessageBoxResult result = MessageBox.Show(DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename + Environment.NewLine + "Already Exists, Overwrite?", "Overwrite", MessageBoxButton.YesNo);
                                         if (result == MessageBoxResult.Yes)
                                         {
-                                            System.IO.File.Copy(FileName, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location, true);
-                                            tbDataSource.Text = DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location;
+                                            System.IO.File.Copy(FileName, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename, true);
+                                            tbDataSource.Text = DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename;
                                         }
                                         else
                                         {
@@ -291,7 +291,7 @@ namespace DorbeNex.Dialogs
                                     }
                                     else
                                     {
-                                        System.IO.File.Copy(FileName, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + Location, true);
+                                        System.IO.File.Copy(FileName, DorbeNex.Properties.Settings.Default.ProgramsFolder + "\\" + justFilename, true);
                                         tbDataSource.Text = "\\Programs\\" + System.IO.Path.GetFileName(FileName);
                                     }
                                     break;

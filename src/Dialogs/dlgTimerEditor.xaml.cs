@@ -161,16 +161,16 @@ namespace DorbeNex.Dialogs
                 return;
             }
             QTPTimer selectedTimer = lbCurrentTimers.SelectedItem as QTPTimer;
-            QTPControl fauxButton = new QTPControl();
-            fauxButton.Type = "Timer";
-            fauxButton.Name = selectedTimer.Name;
-            fauxButton.QTPMacroDefs = selectedTimer.MacroDefs;
-            dlgMacroEditor meditor = new dlgMacroEditor(new List<QTPControl> { fauxButton }, ActiveWorkSpace.WorkspaceTemplate);
+            QTPControl fakeTimerControl = new QTPControl();
+            fakeTimerControl.Type = "Timer";
+            fakeTimerControl.Name = selectedTimer.Name;
+            fakeTimerControl.QTPMacroDefs = selectedTimer.MacroDefs;
+            dlgMacroEditor meditor = new dlgMacroEditor(new List<QTPControl> { fakeTimerControl }, ActiveWorkSpace.WorkspaceTemplate);
             meditor.Owner = this;
             meditor.ShowDialog();
             // Copied back whether or not the editor was confirmed. The undo point and dirty flag
             // follow in either case.
-            selectedTimer.MacroDefs = fauxButton.QTPMacroDefs;
+            selectedTimer.MacroDefs = fakeTimerControl.QTPMacroDefs;
             ActiveWorkSpace.CreateUndoPoint();
             ActiveWorkSpace.WorkspaceTemplate.isDirty = true;
         }
