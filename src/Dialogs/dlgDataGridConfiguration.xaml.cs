@@ -70,7 +70,7 @@ namespace DorbeNex.Dialogs
                 PreviewWorkspace.WorkspaceTemplate = tmpTemplate;
                 // The template has one column per 100 units of grid width. For example, a grid 850
                 // wide gives 8.5 template columns.
-                tmpTemplate.Columns = _previewGrid.Width / (double)100;
+                tmpTemplate.Columns = _previewGrid.Width / 100;
                 tmpTemplate.Rows = _previewGrid.Height / 100;
 
                 PreviewWorkspace.MainCanvas.Width = _previewGrid.Width;

@@ -439,7 +439,7 @@ namespace DorbeNex.Dialogs {
                     _DataSourceFile = dialog.FileName;
                     DialogResult = true;
                 } catch (Exception ex) {
-                    MessageBox.Show("Error Saving DataSource : " + ex.Message.ToString());
+                    MessageBox.Show("Error Saving DataSource : " + ex.Message);
                 }
             } else {
                 try {
@@ -447,7 +447,7 @@ namespace DorbeNex.Dialogs {
                     workSpace.SaveQTPObject(workSpace.ConvertProgramFolder(_DataSourceFile), dataSource);
                     DialogResult = true;
                 } catch (Exception ex) {
-                    MessageBox.Show("Error Saving DataSource : " + ex.Message.ToString());
+                    MessageBox.Show("Error Saving DataSource : " + ex.Message);
                 }
             }
         }
@@ -524,7 +524,7 @@ namespace DorbeNex.Dialogs {
                 row.Children.Add(typeBox);
                 ColumnTypes.Add(typeBox.SelectedItem.ToString());
 
-                string columnName = table.Columns[i].ColumnName.ToString();
+                string columnName = table.Columns[i].ColumnName;
                 // With headers on, the name comes from the file and is shown read-only. With
                 // headers off, it can be edited, and btnOK_Click reads the edited value back.
                 if (chkHasColumnHeaders.IsChecked.Value) {

@@ -63,7 +63,7 @@ namespace DorbeNex.Dialogs
         {
             get { return cmbOffsetType.Text; }
             // Null or empty leaves the combo box unchanged.
-            set { if (value != null && value.ToString() != "")  cmbOffsetType.Text = value.ToString(); }
+            set { if (value != null && value != "")  cmbOffsetType.Text = value; }
         }
         public string DateTimeTextType
         {

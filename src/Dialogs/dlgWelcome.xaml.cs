@@ -74,7 +74,7 @@ namespace DorbeNex.Dialogs
             get
             {
                 // This always returns "Open". No control in the dialog changes it.
-                return (string)"Open";
+                return "Open";
             }
         }
 
