@@ -621,8 +621,8 @@ namespace DorbeNex.Dialogs
                     sType = items[0];
                     sControl = items[1];
                     sValue = items[2];
-                    // The mask is turned back into "\.", and the sStringFormat setter then
-                    // unescapes it for the text box.
+                    // The mask is turned back into a plain ".", which the sStringFormat getter
+                    // escapes again.
                     sStringFormat = items[3].Replace("~~~~~", ".");
                 }
             }
