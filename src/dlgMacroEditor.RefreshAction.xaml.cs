@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -91,31 +90,31 @@ namespace DorbeNex
           // ["Ctrl", "Shift"].
           if (list.Count >= 1)
           {
-            string[] strArray = list[0].Split(';');
+            string[] parts = list[0].Split(';');
             // Split always returns at least one element, so this check always passes and does not
             // protect the [1] read that follows.
-            if (strArray.Length > 0)
+            if (parts.Length > 0)
             {
-              string[] collection = strArray[1].Split(',');
-              List<string> list2 = new List<string>();
-              foreach (string str in collection)
-                list2.Add(str);
+              string[] names = parts[1].Split(',');
+              List<string> modifiers = new List<string>();
+              foreach (string name in names)
+                modifiers.Add(name);
               // A new list is assigned before the label is rebuilt, so the control shows exactly
               // the saved modifiers.
-              this.kccSendCode.Modifiers = list2;
+              this.kccSendCode.Modifiers = modifiers;
               this.kccSendCode.AddModifiersLabel();
             }
           }
           if (list.Count >= 2)
           {
-            string[] strArray = list[1].Split(';');
-            if (strArray.Length > 0)
+            string[] parts = list[1].Split(';');
+            if (parts.Length > 0)
             {
-              string[] collection = strArray[1].Split(',');
-              List<string> list2 = new List<string>();
-              foreach (string str in collection)
-                list2.Add(str);
-              this.kccSendCode.Keys = list2;
+              string[] names = parts[1].Split(',');
+              List<string> keys = new List<string>();
+              foreach (string name in names)
+                keys.Add(name);
+              this.kccSendCode.Keys = keys;
               this.kccSendCode.AddKeysLabel();
             }
           }
@@ -142,7 +141,7 @@ namespace DorbeNex
         // changes and would otherwise add duplicates.
         this.cmbVideoSources.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("Video", this._sourceTemplate.QTPControls))
-          this.cmbVideoSources.Items.Add((object) control.Name);
+          this.cmbVideoSources.Items.Add(control.Name);
         if (this.cmbVideoSources.Items.Count > 0)
           this.cmbVideoSources.SelectedIndex = 0;
         // The saved target name is added as an item before it is set as the text. This makes it
@@ -150,7 +149,7 @@ namespace DorbeNex
         // name that is already listed.
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbVideoSources.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbVideoSources.Items.Add(list[0].Split(';')[1]);
           this.cmbVideoSources.Text = list[0].Split(';')[1];
         }
       }
@@ -176,16 +175,16 @@ namespace DorbeNex
         this.cmbTextControls.Items.Clear();
         // Both plain Text and HeaderText controls can be targets.
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("Text", this._sourceTemplate.QTPControls))
-          this.cmbTextControls.Items.Add((object) control.Name);
+          this.cmbTextControls.Items.Add(control.Name);
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("HeaderText", this._sourceTemplate.QTPControls))
-          this.cmbTextControls.Items.Add((object) control.Name);
+          this.cmbTextControls.Items.Add(control.Name);
         if (this.cmbTextControls.Items.Count > 0)
           this.cmbTextControls.SelectedIndex = 0;
         if (this.EditMode)
         {
           if (list.Count >= 1)
           {
-            this.cmbTextControls.Items.Add((object) list[0].Split(';')[1]);
+            this.cmbTextControls.Items.Add(list[0].Split(';')[1]);
             this.cmbTextControls.Text = list[0].Split(';')[1];
           }
           // The text and the append flag are read only when all three entries exist: control,
@@ -194,7 +193,7 @@ namespace DorbeNex
           if (list.Count >= 3)
           {
             this.tbChangeText.Text = list[1].Split(new char[] { ';' }, 2)[1];
-            this.chkAppendText.IsChecked = new bool?(Convert.ToBoolean(list[2].Split(';')[1]));
+            this.chkAppendText.IsChecked = Convert.ToBoolean(list[2].Split(';')[1]);
           }
         }
       }
@@ -203,14 +202,14 @@ namespace DorbeNex
         this.spImageSource.Visibility = System.Windows.Visibility.Visible;
         this.cmbImageControls.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("Image", this._sourceTemplate.QTPControls))
-          this.cmbImageControls.Items.Add((object) control.Name);
+          this.cmbImageControls.Items.Add(control.Name);
         if (this.cmbImageControls.Items.Count > 0)
           this.cmbImageControls.SelectedIndex = 0;
         // CHANGE IMAGE needs both the control name and the file name before it fills anything, so
         // a one-entry list leaves the defaults.
         if (this.EditMode && list.Count >= 2)
         {
-          this.cmbImageControls.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbImageControls.Items.Add(list[0].Split(';')[1]);
           this.cmbImageControls.Text = list[0].Split(';')[1];
           this.tbChangeImageFileName.Text = list[1].Split(';')[1];
         }
@@ -220,20 +219,20 @@ namespace DorbeNex
         this.spChangeTemplate.Visibility = System.Windows.Visibility.Visible;
         this.cmbTemplateViewers.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("TEMPLATEVIEWER", this._sourceTemplate.QTPControls))
-          this.cmbTemplateViewers.Items.Add((object) control.Name);
+          this.cmbTemplateViewers.Items.Add(control.Name);
         if (this.cmbTemplateViewers.Items.Count > 0)
           this.cmbTemplateViewers.SelectedIndex = 0;
         // CHANGE TEMPLATE reads six positional entries: viewer, file, then the fade, wipe, misc1
         // and misc2 flags. With fewer than six, nothing is restored.
         if (this.EditMode && list.Count >= 6)
         {
-          this.cmbTemplateViewers.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbTemplateViewers.Items.Add(list[0].Split(';')[1]);
           this.cmbTemplateViewers.Text = list[0].Split(';')[1];
           this.tbChangeTemplateFileName.Text = list[1].Split(';')[1];
-          this.chkFadeTransitions.IsChecked = new bool?(Convert.ToBoolean(list[2].Split(';')[1]));
-          this.chkWipeTransitions.IsChecked = new bool?(Convert.ToBoolean(list[3].Split(';')[1]));
-          this.chkMisc1Transitions.IsChecked = new bool?(Convert.ToBoolean(list[4].Split(';')[1]));
-          this.chkMisc2Transitions.IsChecked = new bool?(Convert.ToBoolean(list[5].Split(';')[1]));
+          this.chkFadeTransitions.IsChecked = Convert.ToBoolean(list[2].Split(';')[1]);
+          this.chkWipeTransitions.IsChecked = Convert.ToBoolean(list[3].Split(';')[1]);
+          this.chkMisc1Transitions.IsChecked = Convert.ToBoolean(list[4].Split(';')[1]);
+          this.chkMisc2Transitions.IsChecked = Convert.ToBoolean(list[5].Split(';')[1]);
         }
       }
       if (this.cmbActions.Text.ToUpper() == "CHANGE OPACITY")
@@ -242,12 +241,12 @@ namespace DorbeNex
         this.cmbControlsToAdjust.Items.Clear();
         // Opacity and print can target any control in the template, so no type filter is applied.
         foreach (QwikTouchProControls.QTPControl control in this._sourceTemplate.QTPControls)
-          this.cmbControlsToAdjust.Items.Add((object) control.Name);
+          this.cmbControlsToAdjust.Items.Add(control.Name);
         if (this.cmbControlsToAdjust.Items.Count > 0)
           this.cmbControlsToAdjust.SelectedIndex = 0;
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbControlsToAdjust.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbControlsToAdjust.Items.Add(list[0].Split(';')[1]);
           this.cmbControlsToAdjust.Text = list[0].Split(';')[1];
           if (list.Count >= 2)
             this.tbOpacity.Text = list[1].Split(';')[1];
@@ -258,12 +257,12 @@ namespace DorbeNex
         this.spPrintControl.Visibility = System.Windows.Visibility.Visible;
         this.cmbControlsToPrint.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this._sourceTemplate.QTPControls)
-          this.cmbControlsToPrint.Items.Add((object) control.Name);
+          this.cmbControlsToPrint.Items.Add(control.Name);
         if (this.cmbControlsToPrint.Items.Count > 0)
           this.cmbControlsToPrint.SelectedIndex = 0;
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbControlsToPrint.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbControlsToPrint.Items.Add(list[0].Split(';')[1]);
           this.cmbControlsToPrint.Text = list[0].Split(';')[1];
         }
       }
@@ -273,14 +272,14 @@ namespace DorbeNex
         this.spWebBrowsers.Visibility = System.Windows.Visibility.Visible;
         this.cmbWebBrowsers.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("WEBBROWSER", this._sourceTemplate.QTPControls))
-          this.cmbWebBrowsers.Items.Add((object) control.Name);
+          this.cmbWebBrowsers.Items.Add(control.Name);
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("ABROWSER", this._sourceTemplate.QTPControls))
-          this.cmbWebBrowsers.Items.Add((object) control.Name);
+          this.cmbWebBrowsers.Items.Add(control.Name);
         if (this.cmbWebBrowsers.Items.Count > 0)
           this.cmbWebBrowsers.SelectedIndex = 0;
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbWebBrowsers.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbWebBrowsers.Items.Add(list[0].Split(';')[1]);
           this.cmbWebBrowsers.Text = list[0].Split(';')[1];
         }
       }
@@ -311,33 +310,33 @@ namespace DorbeNex
           {
             foreach (QwikTouchProControls.QTPMacroAction qtpMacroAction in qtpMacroDef.Actions)
             {
-              bool flag = false;
+              bool alreadyListed = false;
               // The parameter name is compared case-insensitively, so "Program;notepad" and
               // "PROGRAM;notepad" both count.
               if (qtpMacroAction.Parameters.Count > 0 && qtpMacroAction.Parameters[0].Split(';')[0].ToUpper() == "PROGRAM")
               {
-                foreach (string program in (IEnumerable) this.cmbPrograms.Items)
+                foreach (string program in this.cmbPrograms.Items)
                 {
                   if (program == qtpMacroAction.Parameters[0].Split(';')[1])
-                    flag = true;
+                    alreadyListed = true;
                 }
-                if (!flag)
-                  this.cmbPrograms.Items.Add((object) qtpMacroAction.Parameters[0].Split(';')[1]);
+                if (!alreadyListed)
+                  this.cmbPrograms.Items.Add(qtpMacroAction.Parameters[0].Split(';')[1]);
               }
             }
           }
         }
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbPrograms.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbPrograms.Items.Add(list[0].Split(';')[1]);
           this.cmbPrograms.Text = list[0].Split(';')[1];
           // Program actions store five entries: program, the open, activate and move default
           // flags, and the default window name in entry 4.
           if (list.Count >= 5)
           {
-            this.chkOpenDefaultProgram.IsChecked = new bool?(Convert.ToBoolean(list[1].Split(';')[1]));
-            this.chkActiveDefaultProgram.IsChecked = new bool?(Convert.ToBoolean(list[2].Split(';')[1]));
-            this.chkMoveDefaultProgram.IsChecked = new bool?(Convert.ToBoolean(list[3].Split(';')[1]));
+            this.chkOpenDefaultProgram.IsChecked = Convert.ToBoolean(list[1].Split(';')[1]);
+            this.chkActiveDefaultProgram.IsChecked = Convert.ToBoolean(list[2].Split(';')[1]);
+            this.chkMoveDefaultProgram.IsChecked = Convert.ToBoolean(list[3].Split(';')[1]);
             // For SET ACTIVE PROGRAM this text is set before cmbDefaultProgramWindows is cleared
             // and refilled below, so the branch below sets it again from entry 4.
             this.cmbDefaultProgramWindows.Text = list[4].Split(';')[1];
@@ -349,13 +348,13 @@ namespace DorbeNex
         this.spMoveProgram.Visibility = System.Windows.Visibility.Visible;
         this.cmbProgramWindows.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("ProgramWindow", this._sourceTemplate.QTPControls))
-          this.cmbProgramWindows.Items.Add((object) control.Name);
+          this.cmbProgramWindows.Items.Add(control.Name);
         if (this.cmbProgramWindows.Items.Count > 0)
           this.cmbProgramWindows.SelectedIndex = 0;
         // MOVE PROGRAM keeps the target window in entry 1, after the program name in entry 0.
         if (this.EditMode && list.Count >= 2)
         {
-          this.cmbProgramWindows.Items.Add((object) list[1].Split(';')[1]);
+          this.cmbProgramWindows.Items.Add(list[1].Split(';')[1]);
           this.cmbProgramWindows.Text = list[1].Split(';')[1];
         }
       }
@@ -364,12 +363,12 @@ namespace DorbeNex
         this.spSetDefaultProgram.Visibility = System.Windows.Visibility.Visible;
         this.cmbDefaultProgramWindows.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("ProgramWindow", this._sourceTemplate.QTPControls))
-          this.cmbDefaultProgramWindows.Items.Add((object) control.Name);
+          this.cmbDefaultProgramWindows.Items.Add(control.Name);
         if (this.cmbDefaultProgramWindows.Items.Count > 0)
           this.cmbDefaultProgramWindows.SelectedIndex = 0;
         if (this.EditMode && list.Count >= 5)
         {
-          this.cmbDefaultProgramWindows.Items.Add((object) list[4].Split(';')[1]);
+          this.cmbDefaultProgramWindows.Items.Add(list[4].Split(';')[1]);
           this.cmbDefaultProgramWindows.Text = list[4].Split(';')[1];
         }
       }
@@ -378,12 +377,12 @@ namespace DorbeNex
         this.spDataGrid.Visibility = System.Windows.Visibility.Visible;
         this.cmbDataGrids.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DATAGRID", this._sourceTemplate.QTPControls))
-          this.cmbDataGrids.Items.Add((object) control.Name);
+          this.cmbDataGrids.Items.Add(control.Name);
         if (this.cmbDataGrids.Items.Count > 0)
           this.cmbDataGrids.SelectedIndex = 0;
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbDataGrids.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbDataGrids.Items.Add(list[0].Split(';')[1]);
           this.cmbDataGrids.Text = list[0].Split(';')[1];
         }
       }
@@ -394,11 +393,11 @@ namespace DorbeNex
         // The template file name is kept in a hidden field, for the filter panel's use.
         this.tbHiddenSourceTemplateName.Text = this._sourceTemplate.FileName;
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataGrid", this._sourceTemplate.QTPControls))
-          this.cmbDataControls.Items.Add((object) control.Name);
+          this.cmbDataControls.Items.Add(control.Name);
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataList", this._sourceTemplate.QTPControls))
-          this.cmbDataControls.Items.Add((object) control.Name);
+          this.cmbDataControls.Items.Add(control.Name);
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataView", this._sourceTemplate.QTPControls))
-          this.cmbDataControls.Items.Add((object) control.Name);
+          this.cmbDataControls.Items.Add(control.Name);
         if (this.cmbDataControls.Items.Count > 0)
           this.cmbDataControls.SelectedIndex = 0;
         if (this.EditMode)
@@ -407,23 +406,23 @@ namespace DorbeNex
           // (control, column, operator, value) is used only when there are none.
           if (list.Count >= 1 && this.SelectedAction.RowFilters != null && this.SelectedAction.RowFilters.Count > 0)
           {
-            this.cmbDataControls.Items.Add((object) list[0].Split(';')[1]);
+            this.cmbDataControls.Items.Add(list[0].Split(';')[1]);
             this.cmbDataControls.Text = list[0].Split(';')[1];
-            this.lbRowFilters.ItemsSource = (IEnumerable) null;
-            this.lbRowFilters.ItemsSource = (IEnumerable) new List<QwikTouchProControls.Filter>(this.SelectedAction.RowFilters);
+            this.lbRowFilters.ItemsSource = null;
+            this.lbRowFilters.ItemsSource = new List<QwikTouchProControls.Filter>(this.SelectedAction.RowFilters);
             // Any filter type other than "AND" restores the Or choice. rbAdd is the And option.
             if (this.SelectedAction.RowFilterType.ToUpper() == "AND")
-              this.rbAdd.IsChecked = new bool?(true);
+              this.rbAdd.IsChecked = true;
             else
-              this.rbOr.IsChecked = new bool?(true);
+              this.rbOr.IsChecked = true;
           }
           else if (list != null && list.Count >= 4)
           {
-            this.cmbDataControls.Items.Add((object) list[0].Split(';')[1]);
+            this.cmbDataControls.Items.Add(list[0].Split(';')[1]);
             this.cmbDataControls.Text = list[0].Split(';')[1];
-            this.cmbDataControlColumns.Items.Add((object) list[1].Split(';')[1]);
+            this.cmbDataControlColumns.Items.Add(list[1].Split(';')[1]);
             this.cmbDataControlColumns.Text = list[1].Split(';')[1];
-            this.cmbOperators.Items.Add((object) list[2].Split(';')[1]);
+            this.cmbOperators.Items.Add(list[2].Split(';')[1]);
             this.cmbOperators.Text = list[2].Split(';')[1];
             this.tbValue.Text = list[3].Split(';')[1];
             this.RefreshDataControlLabel.Visibility = System.Windows.Visibility.Visible;
@@ -438,18 +437,18 @@ namespace DorbeNex
         this.spSelectDataViewRows.Visibility = System.Windows.Visibility.Visible;
         this.cmbDataControlsSelectRows.Items.Clear();
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataList", this._sourceTemplate.QTPControls))
-          this.cmbDataControlsSelectRows.Items.Add((object) control.Name);
+          this.cmbDataControlsSelectRows.Items.Add(control.Name);
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataView", this._sourceTemplate.QTPControls))
-          this.cmbDataControlsSelectRows.Items.Add((object) control.Name);
+          this.cmbDataControlsSelectRows.Items.Add(control.Name);
         if (this.cmbDataControlsSelectRows.Items.Count > 0)
           this.cmbDataControlsSelectRows.SelectedIndex = 0;
         if (this.EditMode && list != null && list.Count > 0)
         {
           // Split always returns at least one element, so this test is always true and does not
           // guard the [1] read.
-          if (list[0].Split(';').Count<string>() > 0)
+          if (list[0].Split(';').Length > 0)
           {
-            this.cmbDataControlsSelectRows.Items.Add((object) list[0].Split(';')[1]);
+            this.cmbDataControlsSelectRows.Items.Add(list[0].Split(';')[1]);
             this.cmbDataControlsSelectRows.Text = list[0].Split(';')[1];
           }
         }
@@ -496,12 +495,12 @@ namespace DorbeNex
         this.cmbDataControlsRDV.Items.Clear();
         this.tbHiddenSourceTemplateNameRDV.Text = this._sourceTemplate.FileName;
         foreach (QwikTouchProControls.QTPControl control in this.FindQTPControlsByType("DataView", this._sourceTemplate.QTPControls))
-          this.cmbDataControlsRDV.Items.Add((object) control.Name);
+          this.cmbDataControlsRDV.Items.Add(control.Name);
         if (this.cmbDataControlsRDV.Items.Count > 0)
           this.cmbDataControlsRDV.SelectedIndex = 0;
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbDataControlsRDV.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbDataControlsRDV.Items.Add(list[0].Split(';')[1]);
           this.cmbDataControlsRDV.Text = list[0].Split(';')[1];
         }
       }
@@ -514,11 +513,11 @@ namespace DorbeNex
         if (this._sourceTemplate != null && this._sourceTemplate.QTPTimers != null && this._sourceTemplate.QTPTimers.Count > 0)
         {
           foreach (QwikTouchProControls.QTPTimer qtpTimer in this._sourceTemplate.QTPTimers)
-            this.cmbTimers.Items.Add((object) qtpTimer.Name);
+            this.cmbTimers.Items.Add(qtpTimer.Name);
         }
         if (this.EditMode && list.Count >= 1)
         {
-          this.cmbTimers.Items.Add((object) list[0].Split(';')[1]);
+          this.cmbTimers.Items.Add(list[0].Split(';')[1]);
           this.cmbTimers.Text = list[0].Split(';')[1];
         }
       }
