@@ -32,14 +32,14 @@ namespace DorbeNex
         /// </summary>
         public List<QwikTouchProControls.Filter> OpenQTPMacroConditions(String FileName)
         {
-            List<QwikTouchProControls.Filter> MacroDef;
+            List<QwikTouchProControls.Filter> conditions;
             StreamReader reader = File.OpenText(FileName);
             string qtpFile = null;
             qtpFile = reader.ReadToEnd();
-            MacroDef = (List<Filter>)DeserializeQTPMacroConditions(QwikTouchProControls.QTPFileOps.Decrypt(qtpFile));
+            conditions = (List<Filter>)DeserializeQTPMacroConditions(QwikTouchProControls.QTPFileOps.Decrypt(qtpFile));
             reader.Close();
             reader.Dispose();
-            return MacroDef;
+            return conditions;
         }
         #endregion
 

@@ -312,12 +312,10 @@ namespace DorbeNex
                                     "Current Location : " + cmbPrograms.Text, "Add to Programs Folder?", MessageBoxButton.YesNoCancel);
                                 if (dlgresult == MessageBoxResult.Yes)
                                 {
-                                    // Despite its name, this holds the file name with its
-                                    // extension, because GetFileName keeps the extension.
-                                    string filenamenoext = System.IO.Path.GetFileName(cmbPrograms.Text);
-                                    if (File.Exists(Properties.Settings.Default.ProgramsFolder + "\\" + filenamenoext))
+                                    string fileName = System.IO.Path.GetFileName(cmbPrograms.Text);
+                                    if (File.Exists(Properties.Settings.Default.ProgramsFolder + "\\" + fileName))
                                     {
-                                        MessageBoxResult dlgresult2 = MessageBox.Show(Properties.Settings.Default.ProgramsFolder + "\\" + filenamenoext + Environment.NewLine + "Already Exists, Overwrite?", "Overwrite", MessageBoxButton.YesNo);
+                                        MessageBoxResult dlgresult2 = MessageBox.Show(Properties.Settings.Default.ProgramsFolder + "\\" + fileName + Environment.NewLine + "Already Exists, Overwrite?", "Overwrite", MessageBoxButton.YesNo);
                                         // Declining the overwrite resets the selection to the
                                         // first program and stops the save, so nothing is written.
                                         if (dlgresult2 != MessageBoxResult.Yes)
@@ -331,7 +329,7 @@ namespace DorbeNex
                                     }
                                     // The overwrite flag is true because the user has either
                                     // agreed to replace the file or the target did not exist.
-                                    File.Copy(cmbPrograms.Text, Properties.Settings.Default.ProgramsFolder + "\\" + filenamenoext, true);
+                                    File.Copy(cmbPrograms.Text, Properties.Settings.Default.ProgramsFolder + "\\" + fileName, true);
                                     // After the copy the stored path becomes relative to the
                                     // shared folder, for example C:\Apps\x.exe becomes
                                     // \Programs\x.exe.

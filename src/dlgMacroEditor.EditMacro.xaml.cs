@@ -72,19 +72,19 @@ namespace DorbeNex
                 && MacroTree.thisSelectedAction.QTPMacroActionCondition != "")
             {
                 // Populate the Condition line
-                string[] strArray = MacroTree.thisSelectedAction.QTPMacroActionCondition.Split(';');
+                string[] conditionParts = MacroTree.thisSelectedAction.QTPMacroActionCondition.Split(';');
 
                 // A single condition must be exactly three ';'-separated parts: source, operand
                 // and value, e.g. "a;=;5".
-                if (strArray == null || strArray.Length != 3)
+                if (conditionParts == null || conditionParts.Length != 3)
                 {
                     MessageBox.Show("Invalid Condition", "Invalid Condition", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
                 else
                 {
-                    tbSource.Text = strArray[0];
-                    cbOpperands.Text = strArray[1];
-                    tbConditionValue.Text = strArray[2];
+                    tbSource.Text = conditionParts[0];
+                    cbOpperands.Text = conditionParts[1];
+                    tbConditionValue.Text = conditionParts[2];
                     expCondition.IsExpanded = true;
                 }
             } 

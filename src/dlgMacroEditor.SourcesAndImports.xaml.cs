@@ -29,9 +29,9 @@ namespace DorbeNex
             // An empty name means the file dialog was cancelled.
             if (filename == "") return;
             QTPEditorWorkSpace qtpews = new QTPEditorWorkSpace("");
-            QTPTemplate datagrid = qtpews.OpenTemplate(filename);
+            QTPTemplate template = qtpews.OpenTemplate(filename);
 
-            if (datagrid == null || datagrid.QTPControls == null || datagrid.QTPControls.Count < 1)
+            if (template == null || template.QTPControls == null || template.QTPControls.Count < 1)
             {
                 MessageBox.Show("Error opening template, or no Data Grids");
                 return;
@@ -41,7 +41,7 @@ namespace DorbeNex
             // Clears the list first, so importing a second template replaces the earlier entries
             // rather than adding to them.
             cmbDataGrids.Items.Clear();
-            foreach (QTPControl control in FindQTPControlsByType("DataGrid", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataGrid", template.QTPControls))
             {
                 cmbDataGrids.Items.Add(control.Name);
             }
@@ -67,9 +67,9 @@ namespace DorbeNex
 
             tbHiddenSourceTemplateName.Text = filename;
             QTPEditorWorkSpace qtpews = new QTPEditorWorkSpace("");
-            QTPTemplate datagrid = qtpews.OpenTemplate(filename);
+            QTPTemplate template = qtpews.OpenTemplate(filename);
 
-            if (datagrid == null || datagrid.QTPControls == null || datagrid.QTPControls.Count == 0)
+            if (template == null || template.QTPControls == null || template.QTPControls.Count == 0)
             {
                 MessageBox.Show("Error opening template, or no Data Controls");
                 return;
@@ -79,15 +79,15 @@ namespace DorbeNex
             cmbDataControls.Items.Clear();
             // Names are grouped by type: grids first, then lists, then views. A control name found
             // under several types would be listed more than once.
-            foreach (QTPControl control in FindQTPControlsByType("DataGrid", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataGrid", template.QTPControls))
             {
                 cmbDataControls.Items.Add(control.Name);
             }
-            foreach (QTPControl control in FindQTPControlsByType("DataList", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataList", template.QTPControls))
             {
                 cmbDataControls.Items.Add(control.Name);
             }
-            foreach (QTPControl control in FindQTPControlsByType("DataView", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataView", template.QTPControls))
             {
                 cmbDataControls.Items.Add(control.Name);
             }
@@ -113,9 +113,9 @@ namespace DorbeNex
 
             tbHiddenSourceTemplateNameRDV.Text = filename;
             QTPEditorWorkSpace qtpews = new QTPEditorWorkSpace("");
-            QTPTemplate datagrid = qtpews.OpenTemplate(filename);
+            QTPTemplate template = qtpews.OpenTemplate(filename);
 
-            if (datagrid == null || datagrid.QTPControls == null || datagrid.QTPControls.Count == 0)
+            if (template == null || template.QTPControls == null || template.QTPControls.Count == 0)
             {
                 MessageBox.Show("Error opening template, or no Data Controls");
                 return;
@@ -123,15 +123,15 @@ namespace DorbeNex
             }
 
             cmbDataControlsRDV.Items.Clear();
-            foreach (QTPControl control in FindQTPControlsByType("DataGrid", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataGrid", template.QTPControls))
             {
                 cmbDataControlsRDV.Items.Add(control.Name);
             }
-            foreach (QTPControl control in FindQTPControlsByType("DataList", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataList", template.QTPControls))
             {
                 cmbDataControlsRDV.Items.Add(control.Name);
             }
-            foreach (QTPControl control in FindQTPControlsByType("DataView", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataView", template.QTPControls))
             {
                 cmbDataControlsRDV.Items.Add(control.Name);
             }
@@ -155,9 +155,9 @@ namespace DorbeNex
 
             if (filename == "") return;
             QTPEditorWorkSpace qtpews = new QTPEditorWorkSpace("");
-            QTPTemplate datagrid = qtpews.OpenTemplate(filename);
+            QTPTemplate template = qtpews.OpenTemplate(filename);
 
-            if (datagrid == null || datagrid.QTPControls == null || datagrid.QTPControls.Count == 0)
+            if (template == null || template.QTPControls == null || template.QTPControls.Count == 0)
             {
                 MessageBox.Show("Error opening template, or no Data Controls");
                 return;
@@ -165,15 +165,15 @@ namespace DorbeNex
             }
 
             cmbDataControlsSelectRows.Items.Clear();
-            foreach (QTPControl control in FindQTPControlsByType("DataGrid", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataGrid", template.QTPControls))
             {
                 cmbDataControlsSelectRows.Items.Add(control.Name);
             }
-            foreach (QTPControl control in FindQTPControlsByType("DataList", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataList", template.QTPControls))
             {
                 cmbDataControlsSelectRows.Items.Add(control.Name);
             }
-            foreach (QTPControl control in FindQTPControlsByType("DataView", datagrid.QTPControls))
+            foreach (QTPControl control in FindQTPControlsByType("DataView", template.QTPControls))
             {
                 cmbDataControlsSelectRows.Items.Add(control.Name);
             }
