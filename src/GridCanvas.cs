@@ -54,9 +54,9 @@ namespace DorbeNex
           combine.Geometry1 = SmallBlock;
           combine.Geometry2 = SmallHole;
 
-          string Color = "#dee9f5";
-          ColorConverter ColorConverter = new ColorConverter();
-          Color myColor = (Color)ColorConverter.ConvertFrom(Color);
+          string minorLineColor = "#dee9f5";
+          ColorConverter converter = new ColorConverter();
+          Color myColor = (Color)converter.ConvertFrom(minorLineColor);
           Gd.Brush = new SolidColorBrush(myColor);
           Gd.Geometry = combine;
           dg.Children.Add(Gd);

@@ -123,32 +123,32 @@ namespace DorbeNex
             {
                 Border thisBorder = new Border();
                 Viewbox thisviewbox = new Viewbox();
-                TextPath thisTextBlock = new TextPath();
-                thisTextBlock.RenderTransformOrigin = new Point(0.5, 0.5);
+                TextPath thisTextPath = new TextPath();
+                thisTextPath.RenderTransformOrigin = new Point(0.5, 0.5);
                 RotateTransform rotate = new RotateTransform();
                 BindingOperations.SetBinding(rotate, System.Windows.Media.RotateTransform.AngleProperty, CreateBinding(thisControl, "Angle"));
-                thisTextBlock.LayoutTransform = rotate;
+                thisTextPath.LayoutTransform = rotate;
 
                 thisBorder.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(1, 128, 128, 128));
-                thisTextBlock.IsHitTestVisible = false;
+                thisTextPath.IsHitTestVisible = false;
                 thisviewbox.IsHitTestVisible = false;
-                thisviewbox.Child = thisTextBlock;
+                thisviewbox.Child = thisTextPath;
                 thisBorder.Child = thisviewbox;
                 thisFE = thisBorder;
 
-                thisTextBlock.SetBinding(TextPath.TextProperty, CreateBinding(thisControl, "Text"));
+                thisTextPath.SetBinding(TextPath.TextProperty, CreateBinding(thisControl, "Text"));
                 Binding FontFamilyBinding = CreateBinding(thisControl, "QTPFontFamily", new QTPFontFamilyConverter());
-                thisTextBlock.SetBinding(TextPath.FontFamilyProperty, FontFamilyBinding);
+                thisTextPath.SetBinding(TextPath.FontFamilyProperty, FontFamilyBinding);
                 Binding FontColorBinding = CreateBinding(thisControl, "FontColor",new QTPColorConverter(GetMediaFolder()));
-                thisTextBlock.SetBinding(TextPath.FillProperty, FontColorBinding);
+                thisTextPath.SetBinding(TextPath.FillProperty, FontColorBinding);
                 Binding FontStrokeColorBinding = CreateBinding(thisControl, "FontStrokeColor",new QTPColorConverter(GetMediaFolder()));
-                thisTextBlock.SetBinding(TextPath.StrokeProperty, FontStrokeColorBinding);
-                thisTextBlock.SetBinding(TextPath.StrokeThicknessProperty, CreateBinding(thisControl, "FontStrokeThickness"));
+                thisTextPath.SetBinding(TextPath.StrokeProperty, FontStrokeColorBinding);
+                thisTextPath.SetBinding(TextPath.StrokeThicknessProperty, CreateBinding(thisControl, "FontStrokeThickness"));
                 Binding FontWeightBinding = CreateBinding(thisControl, "FontWeight", new QTPFontWeightConverter());
-                thisTextBlock.SetBinding(TextPath.FontWeightProperty, FontWeightBinding);
+                thisTextPath.SetBinding(TextPath.FontWeightProperty, FontWeightBinding);
                 Binding FontStyleBinding = CreateBinding(thisControl, "FontStyle", new QTPFontStyleConverter());
-                thisTextBlock.SetBinding(TextPath.FontStyleProperty, FontStyleBinding);
-                thisTextBlock.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+                thisTextPath.SetBinding(TextPath.FontStyleProperty, FontStyleBinding);
+                thisTextPath.VerticalAlignment = System.Windows.VerticalAlignment.Center;
             }
 
             if (thisControl.Type.ToUpper() == "GROUP")
@@ -232,35 +232,35 @@ namespace DorbeNex
             {
                 Border thisBorder = new Border();
                 Viewbox thisviewbox = new Viewbox();
-                TextPath thisTextBlock = new TextPath();
+                TextPath thisTextPath = new TextPath();
                 thisBorder.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(1, 128, 128, 128));
-                thisTextBlock.IsHitTestVisible = false;
+                thisTextPath.IsHitTestVisible = false;
                 thisviewbox.IsHitTestVisible = false;
-                thisviewbox.Child = thisTextBlock;
+                thisviewbox.Child = thisTextPath;
                 thisBorder.Child = thisviewbox;
                 thisFE = thisBorder;
-                thisTextBlock.RenderTransformOrigin = new Point(0.5, 0.5);
+                thisTextPath.RenderTransformOrigin = new Point(0.5, 0.5);
                 RotateTransform rotate = new RotateTransform();
                 BindingOperations.SetBinding(rotate, System.Windows.Media.RotateTransform.AngleProperty, CreateBinding(thisControl, "Angle"));
-                thisTextBlock.LayoutTransform = rotate;
+                thisTextPath.LayoutTransform = rotate;
                 Binding bDateTime = CreateBinding(thisControl, "DateTimeFormat", new DateTimeFormatConverter());
                 // The converter receives the offset and the offset type joined as "offset;type".
                 // These values are read once here, so later changes to them do not update the
                 // preview until it is rebuilt.
                 bDateTime.ConverterParameter = thisControl.DateTimeOffset.ToString() + ";" + thisControl.DateTimeOffsetType;
-                thisTextBlock.SetBinding(TextPath.TextProperty, bDateTime);
+                thisTextPath.SetBinding(TextPath.TextProperty, bDateTime);
                 Binding FontFamilyBinding = CreateBinding(thisControl, "QTPFontFamily", new QTPFontFamilyConverter());
-                thisTextBlock.SetBinding(TextPath.FontFamilyProperty, FontFamilyBinding);
+                thisTextPath.SetBinding(TextPath.FontFamilyProperty, FontFamilyBinding);
                 Binding FontColorBinding = CreateBinding(thisControl, "FontColor",new QTPColorConverter(GetMediaFolder()));
-                thisTextBlock.SetBinding(TextPath.FillProperty, FontColorBinding);
-                Binding FontStorkeColorBinding = CreateBinding(thisControl, "FontStrokeColor",new QTPColorConverter(GetMediaFolder()));
-                thisTextBlock.SetBinding(TextPath.StrokeProperty, FontStorkeColorBinding);
-                thisTextBlock.SetBinding(TextPath.StrokeThicknessProperty, CreateBinding(thisControl, "FontStrokeThickness"));
+                thisTextPath.SetBinding(TextPath.FillProperty, FontColorBinding);
+                Binding FontStrokeColorBinding = CreateBinding(thisControl, "FontStrokeColor",new QTPColorConverter(GetMediaFolder()));
+                thisTextPath.SetBinding(TextPath.StrokeProperty, FontStrokeColorBinding);
+                thisTextPath.SetBinding(TextPath.StrokeThicknessProperty, CreateBinding(thisControl, "FontStrokeThickness"));
                 Binding FontWeightBinding = CreateBinding(thisControl, "FontWeight", new QTPFontWeightConverter());
-                thisTextBlock.SetBinding(TextPath.FontWeightProperty, FontWeightBinding);
+                thisTextPath.SetBinding(TextPath.FontWeightProperty, FontWeightBinding);
                 Binding FontStyleBinding = CreateBinding(thisControl, "FontStyle", new QTPFontStyleConverter());
-                thisTextBlock.SetBinding(TextPath.FontStyleProperty, FontStyleBinding);
-                thisTextBlock.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+                thisTextPath.SetBinding(TextPath.FontStyleProperty, FontStyleBinding);
+                thisTextPath.VerticalAlignment = System.Windows.VerticalAlignment.Center;
             }
 
             if (thisControl.Type.ToUpper() == "PROGRAMWINDOW")
@@ -591,8 +591,8 @@ namespace DorbeNex
                 
                 // Each item is drawn at the template's full size, 100 units per column or row. For
                 // example, a 3 by 2 template gives 300 by 200 items.
-                factory.SetValue(Canvas.WidthProperty, (double)(thisTemplate.Columns * 100));
-                factory.SetValue(Canvas.HeightProperty, (double)(thisTemplate.Rows * 100));
+                factory.SetValue(Canvas.WidthProperty, thisTemplate.Columns * 100);
+                factory.SetValue(Canvas.HeightProperty, thisTemplate.Rows * 100);
 
                 foreach (QTPControl thisControlInTemplate in thisTemplate.QTPControls)
                 {
@@ -655,8 +655,8 @@ namespace DorbeNex
                 if (thisTemplate == null) { return; }
                 thisControl.DataSourceFileName = thisControl.DataSourceFileName;
 
-                factory.SetValue(Canvas.WidthProperty, (double)(thisTemplate.Columns * 100));
-                factory.SetValue(Canvas.HeightProperty, (double)(thisTemplate.Rows * 100));
+                factory.SetValue(Canvas.WidthProperty, thisTemplate.Columns * 100);
+                factory.SetValue(Canvas.HeightProperty, thisTemplate.Rows * 100);
                 Binding BackgroundBinding = new Binding();
                 BackgroundBinding.Source = thisTemplate;
                 BackgroundBinding.Converter = new QTPColorConverter(GetMediaFolder());
@@ -677,14 +677,14 @@ namespace DorbeNex
                 if (thisControl.Orientation.ToUpper() == "HORIZONTAL")
                 {
                     tilePanelFactory = new FrameworkElementFactory(typeof(HorizontalVirtualizingTilePanel));
-                    tilePanelFactory.SetValue(HorizontalVirtualizingTilePanel.HorizontalChildWidthProperty, (double)(thisTemplate.Columns * 100));
-                    tilePanelFactory.SetValue(HorizontalVirtualizingTilePanel.HorizontalChildHeightProperty, (double)(thisTemplate.Rows * 100));
+                    tilePanelFactory.SetValue(HorizontalVirtualizingTilePanel.HorizontalChildWidthProperty, thisTemplate.Columns * 100);
+                    tilePanelFactory.SetValue(HorizontalVirtualizingTilePanel.HorizontalChildHeightProperty, thisTemplate.Rows * 100);
                 } 
                 else
                 {
                     tilePanelFactory = new FrameworkElementFactory(typeof(VirtualizingTilePanel));
-                    tilePanelFactory.SetValue(VirtualizingTilePanel.ChildWidthProperty, (double)(thisTemplate.Columns * 100));
-                    tilePanelFactory.SetValue(VirtualizingTilePanel.ChildHeightProperty, (double)(thisTemplate.Rows * 100));
+                    tilePanelFactory.SetValue(VirtualizingTilePanel.ChildWidthProperty, thisTemplate.Columns * 100);
+                    tilePanelFactory.SetValue(VirtualizingTilePanel.ChildHeightProperty, thisTemplate.Rows * 100);
                 }
 
 

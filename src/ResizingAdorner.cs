@@ -394,14 +394,14 @@ namespace DorbeNex
                     // The old size is read from the element rather than from the control, and Left
                     // is offset by the width change so the right edge stays fixed.
                     double width = selectedElement.Width;
-                    double newWidth = Math.Max(selectedElement.Width - (int)deltaWidth * _snapWidth, hitThumb.DesiredSize.Width);
+                    double newWidth = Math.Max(selectedElement.Width - deltaWidth * _snapWidth, hitThumb.DesiredSize.Width);
                     double oldLeft = selectedQtpControl.Left;
                     selectedQtpControl.Width = newWidth;
                     selectedQtpControl.Left = oldLeft - (newWidth - width);
                     selectedQtpControl.OriginalLeft = oldLeft - (newWidth - width);
                     
                     double height = selectedElement.Height;
-                    double newHeight = Math.Max(selectedElement.Height - (int)deltaHeight * _snapHeight, hitThumb.DesiredSize.Height);
+                    double newHeight = Math.Max(selectedElement.Height - deltaHeight * _snapHeight, hitThumb.DesiredSize.Height);
                     // The old top comes from the element's Canvas.Top attached value, and the
                     // height change is subtracted from it so the bottom edge stays fixed.
                     double oldTop = Canvas.GetTop(selectedElement);
@@ -560,23 +560,23 @@ namespace DorbeNex
             bitmap.Render(visual);   // synchronous
 
             // Convert the bitmap to a cursor via an Icon.
-            int[] ka = new int[width * height];
+            int[] pixels = new int[width * height];
             // Pbgra32 uses 4 bytes per pixel, so the stride is width * 4. Each int holds one pixel
             // and, read little-endian, is in ARGB order.
-            bitmap.CopyPixels(ka, width * 4, 0);
-            var bu = new Bitmap(32, 32, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            bitmap.CopyPixels(pixels, width * 4, 0);
+            var iconBitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
             for (int y = 0; y < height; y++)
             {
                 for (int x = 0; x < width; x++)
                 {
                     // The packed int maps directly to Color.FromArgb, with alpha in the high byte.
-                    bu.SetPixel(x, y, System.Drawing.Color.FromArgb(ka[y * width + x]));
+                    iconBitmap.SetPixel(x, y, System.Drawing.Color.FromArgb(pixels[y * width + x]));
                 }
             }
             MemoryStream ms = new MemoryStream();
             // The icon wraps an HICON created from the bitmap, and saving it gives the stream
             // format the Cursor constructor reads.
-            System.Drawing.Icon ico = System.Drawing.Icon.FromHandle(bu.GetHicon());
+            System.Drawing.Icon ico = System.Drawing.Icon.FromHandle(iconBitmap.GetHicon());
             ico.Save(ms);
             // The stream is rewound so the Cursor reads the icon from its start.
             ms.Position = 0;

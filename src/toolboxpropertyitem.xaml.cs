@@ -685,10 +685,10 @@ namespace DorbeNex
                 {
                     double topleft =     Convert.ToDouble(values[0]);
                     double topright =    Convert.ToDouble(values[1]);
-                    double bottomleft =  Convert.ToDouble(values[2]);
-                    double bottomright = Convert.ToDouble(values[3]);
+                    double bottomright = Convert.ToDouble(values[2]);
+                    double bottomleft =  Convert.ToDouble(values[3]);
 
-                    cr = new CornerRadius(topleft, topright, bottomleft, bottomright);
+                    cr = new CornerRadius(topleft, topright, bottomright, bottomleft);
                 }
             }
             catch (Exception)
@@ -746,9 +746,9 @@ namespace DorbeNex
                 double left = Convert.ToDouble(values[0]);
                 double top = Convert.ToDouble(values[1]);
                 double right = Convert.ToDouble(values[2]);
-                double button = Convert.ToDouble(values[3]);
+                double bottom = Convert.ToDouble(values[3]);
 
-                t = new Thickness(left, top, right, button);
+                t = new Thickness(left, top, right, bottom);
             }
             catch (Exception)
             {
