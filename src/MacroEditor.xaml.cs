@@ -162,7 +162,6 @@ namespace DorbeNex
         /// </summary>
         public string ImportTemplateDialog()
         {
-            string retVal = string.Empty;
             Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
 
             // Set filter for file extension and default file extension 

@@ -503,7 +503,7 @@ namespace DorbeNex
                         // event wins.
                         if (macroDef.Event == thisTvi.Header.ToString())
                         {
-                            objectToExport = macroDef as object;
+                            objectToExport = macroDef;
                         }
                     }
                 }
@@ -552,7 +552,7 @@ namespace DorbeNex
                                     // This can be null when the action only has a legacy condition
                                     // string. In that case the null check below ends the export
                                     // without a dialog.
-                                    objectToExport = thisMacroDef.Actions[i].Conditions as object;
+                                    objectToExport = thisMacroDef.Actions[i].Conditions;
                                     break;
                                 }
                             }
@@ -565,7 +565,6 @@ namespace DorbeNex
             {
                 return;
             }
-            string Description = string.Empty;
             SaveFileDialog thisFileDialog = new SaveFileDialog();
             if (objectToExport.GetType() == typeof(QwikTouchProControls.QTPMacroDef))
             {
@@ -591,7 +590,7 @@ namespace DorbeNex
             thisFileDialog.OverwritePrompt = true;
             if (thisFileDialog.ShowDialog() == true)
             {
-                QTPEditorWorkSpace thisWorkspace = new QTPEditorWorkSpace(Description);
+                QTPEditorWorkSpace thisWorkspace = new QTPEditorWorkSpace("");
                 thisWorkspace.SaveQTPObject(thisFileDialog.FileName, objectToExport);
                 thisWorkspace = null;
             }
@@ -653,8 +652,8 @@ namespace DorbeNex
                 }
                 if (thisFileDialog.ShowDialog() == true)
                 {
-                    string S3PFilename = thisFileDialog.FileName;
-                    List<QwikTouchProControls.Filter> Conditions = thisWorkspace.OpenQTPMacroConditions(S3PFilename);
+                    string fileName = thisFileDialog.FileName;
+                    List<QwikTouchProControls.Filter> Conditions = thisWorkspace.OpenQTPMacroConditions(fileName);
                     if (Conditions != null)
                     {
                         AddConditions(Conditions);

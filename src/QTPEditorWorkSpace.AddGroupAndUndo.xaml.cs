@@ -1,6 +1,6 @@
 namespace DorbeNex
 {
-    using System_Windows_Media_Colors = System.Windows.Media.Colors;
+    using Colors = System.Windows.Media.Colors;
 
     using QwikTouchProControls;
     using System.Linq;
@@ -29,17 +29,17 @@ namespace DorbeNex
 
             // Each DefaultGradient call returns a new instance. Controls given these locals share
             // that one instance, while the cases that call DefaultGradient directly get their own.
-            QwikTouchProControls.QTPGradient TransparentColor = this.DefaultGradient(System_Windows_Media_Colors.Transparent);
-            QwikTouchProControls.QTPGradient WhiteColor = this.DefaultGradient(System_Windows_Media_Colors.White);
-            QwikTouchProControls.QTPGradient BlackColor = this.DefaultGradient(System_Windows_Media_Colors.Black);
+            QwikTouchProControls.QTPGradient TransparentColor = this.DefaultGradient(Colors.Transparent);
+            QwikTouchProControls.QTPGradient WhiteColor = this.DefaultGradient(Colors.White);
+            QwikTouchProControls.QTPGradient BlackColor = this.DefaultGradient(Colors.Black);
 
             // Type matching ignores case. Any type not listed here keeps only the id, name,
             // z-order and position set above.
             switch (Type.ToUpper())
             {
                 case "BORDER":
-                    myQTPControl.Background = this.DefaultGradient(System_Windows_Media_Colors.White);
-                    myQTPControl.BorderColor = this.DefaultGradient(System_Windows_Media_Colors.Black);
+                    myQTPControl.Background = this.DefaultGradient(Colors.White);
+                    myQTPControl.BorderColor = this.DefaultGradient(Colors.Black);
                     myQTPControl.Width = 100;
                     myQTPControl.Height = 100;
                     break;
@@ -99,7 +99,7 @@ namespace DorbeNex
                     if (VideoFile == null || VideoFile == "") return;
                     myQTPControl.VideoSource = VideoFile;
                     System.Windows.Controls.MediaElement TestVideo = new System.Windows.Controls.MediaElement();
-                    TestVideo.Source = new System.Uri(myQTPControl.VideoSource.ToString(), System.UriKind.RelativeOrAbsolute);
+                    TestVideo.Source = new System.Uri(myQTPControl.VideoSource, System.UriKind.RelativeOrAbsolute);
                     myQTPControl.Width = TestVideo.Width;
                     myQTPControl.Height = TestVideo.Height;
                     // These fixed values overwrite the two assignments above, so a new video
@@ -158,7 +158,7 @@ namespace DorbeNex
                         //The custom control is placed at the point where it was dropped
                         myQTPControl.Left = X;
                         myQTPControl.Top = Y;
-                        myQTPControl.Name = myQTPControl.Name = "CustomControl" + myQTPControl.Id.ToString();
+                        myQTPControl.Name = "CustomControl" + myQTPControl.Id.ToString();
                     }
                     break;
                 case "PROGRAMWINDOW":
@@ -218,8 +218,8 @@ namespace DorbeNex
                     break;
                 case "ABROWSER":
 
-                    myQTPControl.Background = this.DefaultGradient(System_Windows_Media_Colors.White);
-                    myQTPControl.BorderColor = this.DefaultGradient(System_Windows_Media_Colors.Black);
+                    myQTPControl.Background = this.DefaultGradient(Colors.White);
+                    myQTPControl.BorderColor = this.DefaultGradient(Colors.Black);
 
                     DorbeNex.Dialogs.dlgWebBrowser dlgWebURL = new DorbeNex.Dialogs.dlgWebBrowser();
                     System.Nullable<bool> retvalurl = dlgWebURL.ShowDialog();
@@ -250,15 +250,15 @@ namespace DorbeNex
                     myQTPControl.Width = 700;
                     myQTPControl.Height = 450;
                     myQTPControl.Padding = 10;
-                    myQTPControl.Background = this.DefaultGradient(System_Windows_Media_Colors.White);
-                    myQTPControl.BorderColor = this.DefaultGradient(System_Windows_Media_Colors.Black);
+                    myQTPControl.Background = this.DefaultGradient(Colors.White);
+                    myQTPControl.BorderColor = this.DefaultGradient(Colors.Black);
                     myQTPControl.BorderThickness = new System.Windows.Thickness(1);
-                    myQTPControl.HeaderBackground = DefaultGradient(System_Windows_Media_Colors.Orange);
-                    myQTPControl.RowBackground = DefaultGradient(System_Windows_Media_Colors.White);
-                    myQTPControl.AltRowBackground = DefaultGradient(System_Windows_Media_Colors.White);
-                    myQTPControl.HeaderColor = DefaultGradient(System_Windows_Media_Colors.Black);
-                    myQTPControl.RowColor = DefaultGradient(System_Windows_Media_Colors.Black);
-                    myQTPControl.AltRowColor = DefaultGradient(System_Windows_Media_Colors.Black);
+                    myQTPControl.HeaderBackground = DefaultGradient(Colors.Orange);
+                    myQTPControl.RowBackground = DefaultGradient(Colors.White);
+                    myQTPControl.AltRowBackground = DefaultGradient(Colors.White);
+                    myQTPControl.HeaderColor = DefaultGradient(Colors.Black);
+                    myQTPControl.RowColor = DefaultGradient(Colors.Black);
+                    myQTPControl.AltRowColor = DefaultGradient(Colors.Black);
                     myQTPControl.GridLines = "All";
                     myQTPControl.SelectionMode = "All";
 
@@ -345,7 +345,7 @@ namespace DorbeNex
                     myQTPControl.ScrollPauseDelay = dlgDataView.ScrollPageDelay;
                     myQTPControl.ScrollCount = dlgDataView.ScrollCount;
                     myQTPControl.BorderThickness = new System.Windows.Thickness(0);
-                    myQTPControl.BorderColor = this.DefaultGradient(System_Windows_Media_Colors.Black);
+                    myQTPControl.BorderColor = this.DefaultGradient(Colors.Black);
                     myQTPControl.DefaultRowFilter = dlgDataView.DefaultRowFilter;
                     myQTPControl.DataListConditions = dlgDataView.Conditions;
 

@@ -46,7 +46,7 @@ namespace DorbeNex
                     string filepath = System.IO.Path.GetDirectoryName(filename);
                     // Leading backslash lets this join straight onto the folder setting and onto
                     // "\Templates".
-                    string jlfilename = @"\" + System.IO.Path.GetFileName(filename);
+                    string fileOnly = @"\" + System.IO.Path.GetFileName(filename);
                     // add any missing template folders
                     if (!System.IO.Directory.Exists(Properties.Settings.Default.TemplateFolder))
                     {
@@ -57,7 +57,7 @@ namespace DorbeNex
                     {
                         // The returned "\Templates\name.qtt" form is relative and is mapped back
                         // to the configured folder by ConvertTemplateFolder.
-                        returnValue = @"\Templates" + jlfilename;
+                        returnValue = @"\Templates" + fileOnly;
                     }
                     else
                     {
@@ -71,11 +71,11 @@ namespace DorbeNex
                         if (msgboxresult == System.Windows.MessageBoxResult.Yes)
                         {
                             // copy the file to Templates folder and open it from there (return the relative path)
-                            string destinationfile = Properties.Settings.Default.TemplateFolder + jlfilename;
+                            string destinationfile = Properties.Settings.Default.TemplateFolder + fileOnly;
                             // Overwrites an existing template of the same name in the Templates
                             // folder without asking.
                             System.IO.File.Copy(filename, destinationfile, true);
-                            returnValue = @"\Templates" + jlfilename;
+                            returnValue = @"\Templates" + fileOnly;
                         }
                         else if (msgboxresult == System.Windows.MessageBoxResult.No)
                         {
@@ -116,7 +116,6 @@ namespace DorbeNex
             this.WorkspaceTemplate.isDirty = originalDirtyValue;
             try
             {
-                var x = MainWindow.WindowState;
                 // The editor is minimised so the player app is in front; it is not restored here.
                 MainWindow.WindowState = System.Windows.WindowState.Minimized;
                 System.Diagnostics.Process p = new System.Diagnostics.Process();

@@ -245,16 +245,16 @@ namespace DorbeNex
                 MessageBox.Show("The Clipboard is Empty");
                 return;
             }
-            string stuff = string.Empty;
+            string enteredText = string.Empty;
             dlgTextPrompt dlg = new dlgTextPrompt();         
             if (dlg.ShowDialog() != true) return;
-            stuff = dlg.SelectedText;
+            enteredText = dlg.SelectedText;
             
             DeselectAll();
             // Each comma-separated entry produces one full copy of the clipboard. "Up,Down" pastes
             // the clipboard twice, with the texts "Up" and "Down". Text with no commas gives a
             // single copy, and an empty entry gives a copy with empty text.
-            string[] words = stuff.Split(',');
+            string[] words = enteredText.Split(',');
             if (words.Count()<=0)
             {
                 string sepString = ",";

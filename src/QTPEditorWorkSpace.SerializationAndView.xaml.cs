@@ -729,8 +729,6 @@ namespace DorbeNex
         /// </summary>
         private void ScrollViewer_MouseWheel(object sender, MouseWheelEventArgs e)
         {
-            var p = Mouse.GetPosition(MainCanvas);
-
             if (e.Delta > 0)
             {
                 ZoomIn();
