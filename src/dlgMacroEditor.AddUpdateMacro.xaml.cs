@@ -221,8 +221,8 @@ namespace DorbeNex
                     // test keeps Substring(0, 2) from failing on a single character.
                     if (tbDataGridRowNumber.Text.Length < 2 || tbDataGridRowNumber.Text.Substring(0, 2) != @"=[")
                     {
-                        double testindix = 0;
-                        bool validindex = Double.TryParse(tbDataGridRowNumber.Text, out testindix);
+                        double parsedNumber = 0;
+                        bool validindex = Double.TryParse(tbDataGridRowNumber.Text, out parsedNumber);
                         if (!validindex)
                         {
                             MessageBox.Show("Enter a valid Row Number");
@@ -242,8 +242,8 @@ namespace DorbeNex
                     {
                         if (tbDataViewIndexNumber.Text.Substring(0, 2) != @"=[")
                         {
-                            double testindix = 0;
-                            bool validindex = Double.TryParse(tbDataViewIndexNumber.Text, out testindix);
+                            double parsedNumber = 0;
+                            bool validindex = Double.TryParse(tbDataViewIndexNumber.Text, out parsedNumber);
                             if (!validindex)
                             {
                                 MessageBox.Show("Enter a valid Index Number");
@@ -591,8 +591,8 @@ namespace DorbeNex
                     // RowFilters.
                     if (lbRowFilters.ItemsSource != null && lbRowFilters.ItemsSource.GetType() == typeof(List<Filter>))
                     {
-                        List<Filter> filtertest = lbRowFilters.ItemsSource as List<Filter>;
-                        if (filtertest.Count == 0)
+                        List<Filter> filters = lbRowFilters.ItemsSource as List<Filter>;
+                        if (filters.Count == 0)
                         {
                             MessageBox.Show("Add some filters first");
                             return;
@@ -610,12 +610,12 @@ namespace DorbeNex
                             thisAction.RowFilterType = "Or";
                         }
                         string filterstring = string.Empty;
-                        foreach (Filter f in filtertest)
+                        foreach (Filter f in filters)
                         {
                             filterstring += f.FriendlyName + Environment.NewLine;
                         }
                         thisAction.Parameters.Add("Filters;" + filterstring);
-                        thisAction.RowFilters = new List<Filter>(filtertest);
+                        thisAction.RowFilters = new List<Filter>(filters);
                     }
                     break;
                 case ("Refresh DataView"):
@@ -866,7 +866,7 @@ namespace DorbeNex
             }
             if (lbConditions.ItemsSource != null && lbConditions.ItemsSource.GetType() == typeof(List<Filter>))
             {
-                List<Filter> filtertest = lbConditions.ItemsSource as List<Filter>;
+                List<Filter> filters = lbConditions.ItemsSource as List<Filter>;
                 // The condition join type follows the same rule as row filters: anything other
                 // than the checked And button is stored as Or.
                 if (rbConditionAdd.IsChecked == true)
@@ -875,14 +875,14 @@ namespace DorbeNex
                     thisAction.ConditionType = "Or";
 
                 string conditionstring = string.Empty;
-                foreach (Filter f in filtertest)
+                foreach (Filter f in filters)
                 {
                     // Each condition line ends with its join word, for example "A = 1 And"
                     // followed by a new line.
                     conditionstring += f.FriendlyName + " " + thisAction.ConditionType + Environment.NewLine;
                 }
                 thisAction.QTPMacroActionCondition = conditionstring;
-                thisAction.Conditions = new List<Filter>(filtertest);
+                thisAction.Conditions = new List<Filter>(filters);
             }
             else
             {

@@ -278,12 +278,12 @@ namespace DorbeNex
 
         private void AddEditMacro_Click(object sender, RoutedEventArgs e)
         {
-            Button sA = sender as Button;
+            Button button = sender as Button;
             // The button's CommandParameter chooses the mode. "Add" adds to the single
             // SelectedControl, "InsertAll" inserts into every selected control, and "AppendAll"
             // adds to the end for every selected control. Any other value does nothing, and a
             // sender that is not a Button throws here.
-            switch (sA.CommandParameter.ToString())
+            switch (button.CommandParameter.ToString())
             {
                 case "Add":
                     {
@@ -301,16 +301,16 @@ namespace DorbeNex
                 case "InsertAll":
                     {
                         // get starting point
-                        int k = cmbPrograms.SelectedIndex;
+                        int startIndex = cmbPrograms.SelectedIndex;
                         // The whole selection gets the same action because the dialog inputs are
                         // read again for each control on every call.
                         foreach (QwikTouchProControls.QTPControl q in _selectedControls)
                         {
                             // Re-applied on every pass because AddUpdateMacro with insert set to
                             // true may move cmbPrograms.SelectedIndex; resetting it to the
-                            // starting index k makes each selected control get its macro inserted
+                            // starting index makes each selected control get its macro inserted
                             // at the same position instead of drifting.
-                            cmbPrograms.SelectedIndex = k;
+                            cmbPrograms.SelectedIndex = startIndex;
                             AddUpdateMacro(q, true);
                         }
                         tbMessage.Text = "";
