@@ -351,8 +351,8 @@ namespace DorbeNex.Dialogs
                 double cols, rows;
                 if (!double.TryParse(tColumns.Text, out cols) || !double.TryParse(tRows.Text, out rows))
                     return;
-                DesktopPreview.Width = Columns * 100;
-                DesktopPreview.Height = Rows * 100;
+                DesktopPreview.Width = cols * 100;
+                DesktopPreview.Height = rows * 100;
             }
             else if (rbEightBySix.IsChecked == true)
             {
