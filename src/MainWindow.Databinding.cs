@@ -608,10 +608,10 @@ namespace DorbeNex
             }
 
             Dialogs.GradientPickerDialog gpd = new Dialogs.GradientPickerDialog(GetCurrentColors());
-            // Pre-filling is gated on the selected-controls list being non-empty, but the value
-            // copied in comes from HasDataGridControl.
+            // Pre-filling needs a selection that holds a data grid, since the value copied in
+            // comes from HasDataGridControl.
             List<QTPControl> selectedControls = ActiveWorkSpace.SelectedQTPControls();
-            if (selectedControls != null && selectedControls.Count > 0)
+            if (selectedControls != null && selectedControls.Count > 0 && HasDataGridControl != null)
             {
                 QTPTemplate tempT = new QTPTemplate();
                 tempT.QTPControls = new List<QTPControl>();
