@@ -210,14 +210,15 @@ namespace DorbeNex
             if (thisDataSource.Type == "ADO")
             {
                 QwikTouchProControls.DataSources.ADODataSource ado = new QwikTouchProControls.DataSources.ADODataSource(thisDataSource.Parameter1, thisDataSource.Parameter2);
-                // No null check here, unlike the list version, so a source that yields no table
-                // throws.
-                targetControl.ItemsSource = ado.DataTable.DefaultView;
+                // As in the list version, a source that yields no table binds nothing.
+                if (ado.DataTable != null)
+                    targetControl.ItemsSource = ado.DataTable.DefaultView;
             }
             else if (thisDataSource.Type == "CSV")
             {
                 QwikTouchProControls.CSVDataSource csv = new QwikTouchProControls.CSVDataSource(thisDataSource.Parameter1,thisDataSource.HasColumnHeaders, thisDataSource.CSVColumnHeader, thisDataSource.CSVColumnType);
-                targetControl.ItemsSource = csv.ReturnTable.DefaultView;
+                if (csv.ReturnTable != null)
+                    targetControl.ItemsSource = csv.ReturnTable.DefaultView;
             }
             else if (thisDataSource.Type == "KSDP")
             {
@@ -227,8 +228,7 @@ namespace DorbeNex
             }
         }
         /// <summary>
-        /// Same as SetDataGridDataSource, but lists also accept folder ("FLDR") sources and skip
-        /// binding when a source gives no table.
+        /// Same as SetDataGridDataSource, but lists also accept folder ("FLDR") sources.
         /// </summary>
         private void SetDataListDataSource(System.Windows.Controls.ListBox targetControl, string targetDataSourceID)
         {
