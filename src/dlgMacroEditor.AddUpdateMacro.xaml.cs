@@ -230,7 +230,29 @@ namespace DorbeNex
                         }
                     }
                     break;
+                case "Scroll DataView To First":
+                case "Scroll DataView To Next":
+                case "Scroll DataView To Previous":
+                case "Scroll DataView To Last":
+                case "Scroll DataView To Index":
+                case "Select All DataView Rows":
+                case "Select No DataView Rows":
+                case "Select DataView First":
+                case "Select DataView Next":
+                case "Select DataView Previous":
+                case "Select DataView Last":
+                    if (cmbDataControlsSelectRows.SelectedItem == null)
+                    {
+                        MessageBox.Show("Select a Dataview");
+                        return;
+                    }
+                    break;
                 case "Select DataView Index":
+                    if (cmbDataControlsSelectRows.SelectedItem == null)
+                    {
+                        MessageBox.Show("Select a Dataview");
+                        return;
+                    }
                     if (tbDataViewIndexNumber.Text == String.Empty)
                     {
                         MessageBox.Show("Enter an Index Number");
@@ -256,6 +278,18 @@ namespace DorbeNex
                     if (lbRowFilters.Items == null || lbRowFilters.Items.Count == 0)
                     {
                         MessageBox.Show("Add some filters first");
+                        return;
+                    }
+                    if (cmbDataControls.SelectedItem == null)
+                    {
+                        MessageBox.Show("Choose a valid Data Control");
+                        return;
+                    }
+                    break;
+                case "Refresh DataView":
+                    if (cmbDataControlsRDV.SelectedItem == null)
+                    {
+                        MessageBox.Show("Choose a valid Data View");
                         return;
                     }
                     break;
